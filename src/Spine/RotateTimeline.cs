@@ -1,0 +1,69 @@
+namespace Spine {
+	public class RotateTimeline : CurveTimeline {
+		protected const int PREV_FRAME_TIME = -2;
+		protected const int FRAME_VALUE = 1;
+
+		internal int boneIndex;
+		internal float[] frames;
+
+		public RotateTimeline (int frameCount)
+			: base(frameCount) {
+			frames = new float[frameCount << 1];
+		}
+
+		public int BoneIndex {
+			get { return boneIndex; }
+			set { boneIndex = value; }
+		}
+
+		public float[] Frames {
+			get { return frames; }
+			set { frames = value; }
+		}
+
+		/// <summary>
+		/// Sets the time and angle of the specified keyframe.
+		/// </summary>
+		public void SetFrame (int frameIndex, float time, float angle) {
+			frameIndex <<= 1;
+			frames[frameIndex] = time;
+			frames[frameIndex + FRAME_VALUE] = angle;
+		}
+
+		public override void Apply (Skeleton skeleton, float lastTime, float time, ExposedList<Event> firedEvents, float alpha) {
+			float[] frames = this.frames;
+			if (time < frames[0]) return; // Time is before first frame.
+
+			Bone bone = skeleton.bones.Items[boneIndex];
+
+			if (time >= frames[frames.Length - 2]) { // Time is after last frame.
+				float amount = bone.data.rotation + frames[frames.Length - 1] - bone.rotation;
+				while (amount > 180)
+					amount -= 360;
+				while (amount < -180)
+					amount += 360;
+				bone.rotation += amount * alpha;
+				return;
+			}
+
+			// Interpolate between the previous frame and the current frame.
+			int frameIndex = Animation.binarySearch(frames, time, 2);
+			float prevFrameValue = frames[frameIndex - 1];
+			float frameTime = frames[frameIndex];
+			float percent = 1 - (time - frameTime) / (frames[frameIndex + PREV_FRAME_TIME] - frameTime);
+			percent = GetCurvePercent((frameIndex >> 1) - 1, percent < 0 ? 0 : (percent > 1 ? 1 : percent));
+
+			float amount2 = frames[frameIndex + FRAME_VALUE] - prevFrameValue;
+			while (amount2 > 180)
+				amount2 -= 360;
+			while (amount2 < -180)
+				amount2 += 360;
+			amount2 = bone.data.rotation + (prevFrameValue + amount2 * percent) - bone.rotation;
+			while (amount2 > 180)
+				amount2 -= 360;
+			while (amount2 < -180)
+				amount2 += 360;
+			bone.rotation += amount2 * alpha;
+		}
+	}
+}
