@@ -49,7 +49,7 @@ public class AinControl : Token
 	/// Each call takes the next slot. NowUnitWaku is incremented first, so the first companion uses
 	/// slot index 1 of UnitWakuPlace and UnitWakuOrder, not 0.
 	/// </summary>
-	public IEnumerator InitHeroParam(int id, int evoNum, bool isEffect)
+	public IEnumerator InitHeroParam(int id, int evoNum, bool isEffect = true)
 	{
 		this.Player.NowUnitWaku++;
 		int imgId = this.Game.unitImg[id][evoNum];

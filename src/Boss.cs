@@ -323,7 +323,7 @@ public class Boss : Token
 		}
 
 		/* ボスの移動をしておく */
-		int temp = BigInteger.ToInt16(((maxHp - nowHp) * 100 / maxHp));
+		int temp = (short)(((maxHp - nowHp) * 100 / maxHp));
 		// The enemy is pushed right in proportion to damage: at 40% lost it sits at 270 + 150 * 40
 		// / 100 = 330.
 		gameObject.GetComponent<RectTransform>().localPosition = new Vector3(initPosX + (damageMove * temp / 100), 0, 0);
@@ -526,7 +526,7 @@ public class Boss : Token
 	/// <summary>
 	/// 通常の敵を倒さないでも取得できる報酬を出す
 	/// </summary>
-	public BigInteger CalcDropMoneyUsingType(int type)
+	public BigInteger CalcDropMoneyUsingType(int type = 1)
 	{
 		/* 各ドロップ金額計算してみる */
 		if (getMoneyWave == 0 || getMoneyStage == 0 || getMoneyMoney == 0 || isMoneyRateChange)

@@ -471,7 +471,7 @@ public class DigitManager : SingletonMonoBehaviour<DigitManager>
     // 文字列の結合
     //=====================================================================
 
-    public string StringBuilder(string[] msgs)
+    public string StringBuilder(params string[] msgs)
     {
         // Joins the strings in order with no separator. An empty array gives an empty string.
         StringBuilder sb = new StringBuilder();

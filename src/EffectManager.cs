@@ -128,7 +128,7 @@ public class EffectManager : SingletonMonoBehaviour<EffectManager>
     // オマケ機能関連
     //=====================================================================
 
-    public void DispEffectText(string msg,string imgPass,bool isCenter)
+    public void DispEffectText(string msg,string imgPass,bool isCenter = false)
     {       
         var playTime = 2.6f;
         var autoList = GameObject.Find("ShopText");

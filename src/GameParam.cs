@@ -197,7 +197,7 @@ public class GameParam : Token {
 			{
 				calDps = PlayerPrefs.GetString(NameDefines.SUSPEND_DPS);
 			}
-			BigInteger toBigDps = new BigInteger (calDps);
+			BigInteger toBigDps = BigInteger.Parse(calDps);
 
 			// DPSとサスペンド時間から入手獲得金額算出
 			if (cal >= 60 && toBigDps > 0)
@@ -325,7 +325,7 @@ public class GameParam : Token {
 
 			// 起動時と前持続が計算できていない場合はDPSとボス挑戦中情報を使用して計算し、ネットワークに保存する
 			string calDps = PlayerPrefs.GetString(NameDefines.SUSPEND_DPS);
-			BigInteger toBigDps = new BigInteger (calDps);
+			BigInteger toBigDps = BigInteger.Parse(calDps);
 
 			// 最大取得時間は48時間で設定
 			int maxTime = 5;

@@ -1,0 +1,20 @@
+// The start: the game-server stand-in at the URL of the setting, the layout of the scenes and
+// prefabs, the scene "Loading", then stdin to the console.
+using System;
+using UnityEngine;
+
+namespace Play
+{
+	public static class Program
+	{
+		public static void Main(string[] args)
+		{
+			Console.OutputEncoding = System.Text.Encoding.UTF8;
+			GameServer.Server server = GameServer.Server.Start(Layout.HostUrl());
+			Layout.Register();
+			Player.LoadScene("Loading");
+			Player.RunConsole(Console.In);
+			server.Stop();
+		}
+	}
+}

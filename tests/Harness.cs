@@ -1,0 +1,92 @@
+// Runs the game as the start program does (server stand-in, layout, scene "Loading", console
+// commands) with a fresh save folder per test.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+	public static class Harness
+	{
+		static GameServer.Server server;
+
+		public static GameServer.Server Server
+		{
+			get { return server; }
+		}
+
+		/// <summary>A new install: empty saves, a reset server, the scene "Loading".</summary>
+		public static void NewGame(bool network = true)
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			if (server == null)
+			{
+				server = GameServer.Server.Start(Play.Layout.HostUrl());
+				Play.Layout.Register();
+			}
+			server.Reset();
+			Player.Out = TextWriter.Null;
+			Player.Reset(dir);
+			if (!network)
+			{
+				Run("network off");
+			}
+			Player.LoadScene("Loading");
+		}
+
+		/// <summary>The same install started again: objects go, the saves stay.</summary>
+		public static void Restart()
+		{
+			Run("quit");
+			Player.Reset(Application.persistentDataPath);
+			Player.LoadScene("Loading");
+		}
+
+		public static void Run(params string[] commands)
+		{
+			foreach (string c in commands)
+			{
+				Player.Execute(c);
+			}
+		}
+
+		/// <summary>Loading until the Start button, then the Start button and the scene "Main".</summary>
+		public static void StartMain()
+		{
+			Run("wait 5", "call LoadingCanvas/StartBtn StartBtn.TouchStart", "wait 2");
+			Assert.Equal("Main", Application.loadedLevelName);
+		}
+
+		public static GameObject Obj(string path)
+		{
+			return GameObject.Find(path);
+		}
+
+		public static T Get<T>(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			Assert.True(go != null, "no active object " + path);
+			return go.GetComponent<T>();
+		}
+
+		public static string Text(string path)
+		{
+			return Get<Text>(path).text;
+		}
+
+		public static bool Printed(string part)
+		{
+			return Player.Output.Any(l => l.Contains(part));
+		}
+
+		public static void NoExceptions()
+		{
+			Assert.True(Player.Exceptions.Count == 0, string.Join("\n", Player.Exceptions.Select(e => e.ToString())));
+		}
+	}
+}
