@@ -73,7 +73,7 @@ namespace Play
 			MenuButton(bar, "MisssionMenuBtn");
 			GameObject scroll = Obj(menuCanvas, "ScrollMenuMain", typeof(ScrollMenuCanvas), typeof(MissionMenu));
 			Obj(Off(Obj(scroll, "TopBar", typeof(Collider))), "CloseImg", typeof(Collider));
-			ScrollViewVal(Off(Obj(scroll, "ScrollViewVal", typeof(ScrollViewVal))));
+			ValPanel(Off(Obj(scroll, "ScrollViewVal", typeof(ScrollViewVal))));
 			GameObject ain = Off(Obj(scroll, "ScrollViewAin", typeof(ScrollViewAin)));
 			Obj(At(ain, "Content/MenuAinSummon/SummonBtn", typeof(Button), typeof(CharacterBtn)), "AtText", typeof(Text));
 			GameObject weapon = Off(Obj(scroll, "ScrollViewWeapon", typeof(ScrollViewWeapon)));
@@ -90,15 +90,15 @@ namespace Play
 			Obj(help, "NextBtn", typeof(Button));
 			Obj(help, "Image", typeof(Image));
 			At(Off(Obj(scroll, "MissionMenu")), "ScrollViewBig/Content");
-			DebugMenu(Off(Obj(scroll, "DebugMenu", typeof(DebugMenu))));
+			DebugPanel(Off(Obj(scroll, "DebugMenu", typeof(DebugMenu))));
 			Off(Obj(Obj(menuCanvas, "MisMenuBtn"), "Info"));
 
 			// Big menus, shown one at a time
 			GameObject bigMenus = Obj(null, "BigMenus");
-			ReinMenu(Off(Obj(bigMenus, "ReinMenu", typeof(ReinMenu))));
+			ReinPanel(Off(Obj(bigMenus, "ReinMenu", typeof(ReinMenu))));
 			Obj(Off(Obj(bigMenus, "SummonMenu", typeof(SummonMenu), typeof(BigMenu), typeof(Collider))), "Content");
-			CharaMenu(Off(Obj(bigMenus, "CharaMenu", typeof(CharaMenu), typeof(BigMenu), typeof(Collider))), false);
-			CharaMenu(Off(Obj(bigMenus, "CharaMenuPre", typeof(CharaMenuPre), typeof(BigMenu), typeof(Collider))), true);
+			CharaPanel(Off(Obj(bigMenus, "CharaMenu", typeof(CharaMenu), typeof(BigMenu), typeof(Collider))), false);
+			CharaPanel(Off(Obj(bigMenus, "CharaMenuPre", typeof(CharaMenuPre), typeof(BigMenu), typeof(Collider))), true);
 			GameObject cm = Off(Obj(bigMenus, "CmMenu", typeof(CmMenu)));
 			Obj(Obj(cm, "Yes", typeof(Button)), "Text", typeof(Text));
 			Obj(cm, "No", typeof(Button));
@@ -149,13 +149,13 @@ namespace Play
 			return btn;
 		}
 
-		static void ScrollViewVal(GameObject val)
+		static void ValPanel(GameObject val)
 		{
 			GameObject node = At(val, "Content/MenuNodeVal", typeof(CheckValNode));
 			Obj(Obj(node, "Button1", typeof(Button)), "Text", typeof(Text));
 			At(node, "Button1/Msg", typeof(Text));
-			LvUpButton(node, "Button2");
-			LvUpButton(node, "Button3");
+			LvUpButton(node, "Button2", typeof(Button));
+			LvUpButton(node, "Button3", typeof(Button));
 			Obj(node, "Param1", typeof(Text));
 			At(node, "Dps/Text", typeof(Text));
 			Obj(node, "Name", typeof(Text));
@@ -169,13 +169,11 @@ namespace Play
 		}
 
 		/// <summary>A +10 or +100 button of a level-up row, hidden until the row opens it.</summary>
-		static GameObject LvUpButton(GameObject node, string name, params Type[] more)
+		static void LvUpButton(GameObject node, string name, params Type[] types)
 		{
-			GameObject btn = Off(Obj(node, name, typeof(Button)));
-			foreach (Type t in more) btn.AddComponent(t);
+			GameObject btn = Off(Obj(node, name, types));
 			Obj(btn, "Text", typeof(Text));
 			Obj(btn, "Msg", typeof(Text));
-			return btn;
 		}
 
 		static void SkillNode(GameObject val, string name, Type script)
@@ -189,7 +187,7 @@ namespace Play
 			Obj(node, "ThumNail", typeof(Image));
 		}
 
-		static void DebugMenu(GameObject debug)
+		static void DebugPanel(GameObject debug)
 		{
 			foreach (string row in new[] { "TapDamage", "CriRate", "CriDam", "Coin", "MoneyBossRate", "MoneyBossCoin" })
 				foreach (string val in new[] { "EquipVal", "NakamaVal", "EvoSkillVal", "TotalVal", "NormalVal", "ResultVal" })
@@ -199,7 +197,7 @@ namespace Play
 			Off(Obj(debug, "EquipField"));
 		}
 
-		static void ReinMenu(GameObject rein)
+		static void ReinPanel(GameObject rein)
 		{
 			foreach (string val in new[] { "ValLvVal", "StageBossVal", "LastBonusVal", "SumVal" })
 				At(rein, "KakeraBg/Bg/" + val, typeof(Text));
@@ -209,7 +207,7 @@ namespace Play
 		}
 
 		/// <summary>The companion's details (CharaMenu) or the preview of one not summoned yet (CharaMenuPre).</summary>
-		static void CharaMenu(GameObject menu, bool pre)
+		static void CharaPanel(GameObject menu, bool pre)
 		{
 			At(menu, "PageTitle/Text", typeof(Text));
 			GameObject content = At(menu, "TargetChara/Content");
@@ -219,7 +217,8 @@ namespace Play
 			At(content, "RateBg/TextField/Text", typeof(Text));
 			Obj(content, "ThumNail", typeof(Image));
 			At(content, "TextBg/Text", typeof(Text));
-			if (!pre)
+			if (pre) Obj(menu, "CloseImgPre", typeof(Collider));
+			else
 			{
 				At(menu, "HaveKakera/Money", typeof(Text));
 				Obj(Obj(menu, "EvoBtn", typeof(Button)), "Text", typeof(Text));

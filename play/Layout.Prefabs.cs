@@ -31,8 +31,8 @@ namespace Play
 				GameObject root = Obj(null, "MenuNodeAin", typeof(CheckAinNode));
 				Obj(root, "ThumNail", typeof(Image), typeof(DispCharaMenu));
 				Obj(Obj(root, "Button1", typeof(Button)), "Text", typeof(Text));
-				LvUpButton(root, "Button2", typeof(CharacterBtn));
-				LvUpButton(root, "Button3", typeof(CharacterBtn));
+				LvUpButton(root, "Button2", typeof(Button), typeof(CharacterBtn));
+				LvUpButton(root, "Button3", typeof(Button), typeof(CharacterBtn));
 				Obj(root, "Param1", typeof(Text));
 				At(root, "Param2/Text", typeof(Text));
 				Obj(root, "Name", typeof(Text));
@@ -47,8 +47,7 @@ namespace Play
 				At(root, "DispLv/LvTxt", typeof(Text));
 				Obj(root, "SummonBtn", typeof(Button));
 				Obj(Off(Obj(root, "BuyBtn", typeof(Button))), "Text", typeof(Text));
-				Obj(root, "ThumNail", typeof(Image));
-				Obj(root, "CloseImgPre", typeof(DispCharaMenu), typeof(Collider));
+				Obj(root, "ThumNail", typeof(Image), typeof(DispCharaMenu));
 				return root;
 			});
 
