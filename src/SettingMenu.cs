@@ -6,12 +6,11 @@ using UnityEngine;
 public class SettingMenu : MonoBehaviour {
 
 	/// <summary>
-	/// index番目のタブだけ表示 (タブボタンの置き場TabBtnsは数えない)
+	/// index番目のタブだけ表示
 	/// </summary>
 	public void ChangeMenu(int index) {
 		int num = 0;
 		foreach (Transform child in transform) {
-			if (child.name == "TabBtns") continue;
 			bool isDisp = (num == index);
 			if (child.gameObject.activeSelf != isDisp) {
 				child.gameObject.SetActive(isDisp);
