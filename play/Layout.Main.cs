@@ -83,6 +83,7 @@ namespace Play
 			Obj(shop, "Content", typeof(ScrollViewShop));
 			Obj(Off(Obj(shop, "CoinContent", typeof(PurchaseController))), "MenuNodeBackShop");
 			Obj(Obj(shop, "HaveGold", typeof(HaveGold)), "Text", typeof(Text));
+			// The tabs of the settings (SettingMenu.ChangeMenu): 0 the settings, 1 the help
 			GameObject setting = Off(Obj(scroll, "SettingMenu", typeof(SettingMenu)));
 			Obj(setting, "Setting");
 			GameObject help = Off(Obj(setting, "SettingHelp", typeof(SettingHelp), typeof(SlideObject)));
