@@ -204,7 +204,7 @@ public class UsuallyFind : MonoBehaviour
 		{
 			GameObject InfoCanvas = GameObject.Find("InfoCanvas");
 
-			if(InfoCanvas.transform.FindChild("ShareConf"))
+			if(ScrollMenubackFlag && InfoCanvas.transform.FindChild("ShareConf"))
 			{
 				Destroy(InfoCanvas.transform.FindChild("ShareConf").gameObject);
 				
@@ -212,7 +212,7 @@ public class UsuallyFind : MonoBehaviour
 				ScrollMenubackFlag = false;
 			}
 			
-			if(InfoCanvas.transform.FindChild("AppliCloseMenu").gameObject.activeSelf)
+			if(ScrollMenubackFlag && InfoCanvas.transform.FindChild("AppliCloseMenu").gameObject.activeSelf)
 			{
 				InfoCanvas.transform.FindChild("AppliCloseMenu").gameObject.SetActive(false);
 				

@@ -142,7 +142,11 @@ namespace Tests
 			Assert.Null(Obj("TopBar"));
 			Assert.Null(Obj("InfoCanvas/AppliCloseMenu"));
 
-			Run("call PlayerParam UsuallyFind.PushShareBtnSS 1", "key escape");
+			// One layer a press: the panel, then the share menu.
+			Run(Bar + "ScrollViewVal", "call PlayerParam UsuallyFind.PushShareBtnSS 1", "wait 1", "key escape");
+			Assert.Null(Obj("ScrollViewVal"));
+			Assert.NotNull(Obj("InfoCanvas/ShareConf"));
+			Run("key escape");
 			Assert.Null(Obj("InfoCanvas/ShareConf"));
 			Assert.Null(Obj("InfoCanvas/AppliCloseMenu"));
 
