@@ -176,6 +176,11 @@ public class HttpManager : SingletonMonoBehaviour<HttpManager>
 			Debug.Log("http error : " + url + " : " + www.error);
 			yield break;
 		}
+		// 金貨の答えは所持金貨に入れる (ショップは使う前に聞き直す)
+		if (url.EndsWith("/gold/get_gold") && GameObject.Find("PlayerParam") != null)
+		{
+			SetGold(GameObject.Find("PlayerParam").GetComponent<GameParam>(), www.text);
+		}
 		if (callback != null)
 		{
 			callback(www);
@@ -216,9 +221,7 @@ public class HttpManager : SingletonMonoBehaviour<HttpManager>
 	// 所持金貨を取得
 	public void GetMemberGold()
 	{
-		StartCoroutine(requestWWW(HostUrl + "/gold/get_gold", null, (WWW www) => {
-			SetGold(GameObject.Find("PlayerParam").GetComponent<GameParam>(), www.text);
-		}));
+		StartCoroutine(requestWWW(HostUrl + "/gold/get_gold", null, null));
 	}
 
 	// 金貨の増減 (サーバー側で0未満にはならない)

@@ -127,6 +127,12 @@ namespace Tests
 			Assert.Null(Obj("InfoCanvas/BuyConf"));
 			Assert.Equal(100, Server.GetGold(Member()));
 			Assert.Equal(BigInteger.Zero, Get<PlayerParam>("PlayerParam").money);
+
+			// Yes asks the server first: gold spent elsewhere meanwhile gives nothing
+			Server.SetGold(Member(), 0);
+			Use("ShopNodeMoney");
+			Assert.Equal(BigInteger.Zero, Get<PlayerParam>("PlayerParam").money);
+			Assert.Equal(0, Get<GameParam>("PlayerParam").gold);
 			NoExceptions();
 		}
 
