@@ -288,9 +288,14 @@ namespace Tests
 			Assert.True(On("BigMenus/CmMenu/Yes"));
 			Assert.Null(Obj("BigMenus/CmMenu/Get"));
 
-			Run("call PlayerParam MovieParam.play", "wait 0.5");
+			// the ad stand-in reports ready, played and ready again; MovieParam's menu follows
+			Assert.NotNull(Obj("Canvas/InfoMenu"));
+			Run("call PlayerParam MovieParam.play");
+			Assert.Null(Obj("Canvas/InfoMenu"));
 			Assert.NotNull(Obj("BigMenus/CmMenu/Get"));
 			Assert.Null(Obj("BigMenus/CmMenu/Yes"));
+			Run("wait 0.5");
+			Assert.NotNull(Obj("Canvas/InfoMenu"));
 			PlayerParam player = Get<PlayerParam>("PlayerParam");
 			BigInteger expected = player.money + Get<Boss>("Boss").CalcDropMoneyUsingType(4) * 2;
 			Run("call BigMenus/CmMenu CmMenu.PushReward", "wait 2");
