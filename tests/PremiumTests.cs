@@ -255,6 +255,17 @@ namespace Tests
 			NoExceptions();
 		}
 
+		/// <summary>The next helper comes at once, with the given bonus, and is tapped.</summary>
+		static void TapHelper(SurpriseBox box, int type, bool movie)
+		{
+			box.timeLeft = 0.1f;
+			Run("wait 0.5");
+			SurpriseChara chara = Get<SurpriseChara>("UICanvas/SurpriseChara");
+			chara.surpriseType = type;
+			chara.isMovie = movie;
+			Run("call UICanvas/SurpriseChara SurpriseChara.PushSurprise", "wait 2");
+		}
+
 		[Fact]
 		public void AHelperLeavesAfterTenSecondsAndATapGivesItsBonusOrTheRewardVideo()
 		{
@@ -268,22 +279,12 @@ namespace Tests
 			Run("wait 10");
 			Assert.Null(Obj("UICanvas/SurpriseChara"));
 
-			box.timeLeft = 0.1f;
-			Run("wait 0.5");
-			SurpriseChara chara = Get<SurpriseChara>("UICanvas/SurpriseChara");
-			chara.surpriseType = box.suTypeGoldMore;
-			chara.isMovie = false;
-			Run("call UICanvas/SurpriseChara SurpriseChara.PushSurprise", "wait 2");
+			TapHelper(box, box.suTypeGoldMore, false);
 			Assert.Null(Obj("UICanvas/SurpriseChara"));
 			Assert.Equal(5, Server.GetGold(Member()));
 			Assert.Equal(1, mission.getBonus);
 
-			box.timeLeft = 0.1f;
-			Run("wait 0.5");
-			chara = Get<SurpriseChara>("UICanvas/SurpriseChara");
-			chara.surpriseType = box.suTypeMoneyMore;
-			chara.isMovie = true;
-			Run("call UICanvas/SurpriseChara SurpriseChara.PushSurprise", "wait 2");
+			TapHelper(box, box.suTypeMoneyMore, true);
 			Assert.Equal("動画を見ると銀貨を獲得できます", Text("BigMenus/CmMenu/Text"));
 			Assert.True(On("BigMenus/CmMenu/Yes"));
 			Assert.Null(Obj("BigMenus/CmMenu/Get"));
@@ -302,6 +303,28 @@ namespace Tests
 			Assert.Null(Obj("BigMenus/CmMenu"));
 			Assert.Equal(expected, player.money);
 			Assert.Equal(2, mission.getBonus);
+			NoExceptions();
+		}
+
+		[Fact]
+		public void TheGoldenSwordOfferIsSilverBelowTheSkillsLevelAndRunsTheSwordForHalfItsTime()
+		{
+			NewGame();
+			StartMain();
+			SurpriseBox box = Get<SurpriseBox>("PlayerParam");
+			SkillBtn5 sword = Get<SkillBtn5>("SkillBtn5");
+			TapHelper(box, box.suTypeDoSkill5, true);
+			Assert.Equal("動画を見ると銀貨を獲得できます", Text("BigMenus/CmMenu/Text"));
+
+			Run("call PlayerParam UsuallyFind.OpenBigMenu CmMenu");
+			Get<Unit>("valkiry").lv = sword.needLv;
+			TapHelper(box, box.suTypeDoSkill5, true);
+			Assert.Equal("動画を見ると" + (int)(sword.effectTime / 2) + "秒間黄金の剣が発動します", Text("BigMenus/CmMenu/Text"));
+			Run("call PlayerParam MovieParam.play", "wait 0.5", "call BigMenus/CmMenu CmMenu.PushReward", "wait 0.5");
+			Assert.Equal(1, box.skillNum);
+			Assert.Equal(sword.nowRate, Get<Skills>("SkillBtns").dropMoneyRate);
+			Run("wait " + (int)(sword.effectTime / 2));
+			Assert.Equal(0f, Get<Skills>("SkillBtns").dropMoneyRate);
 			NoExceptions();
 		}
 
