@@ -304,7 +304,7 @@ public class HttpManager : SingletonMonoBehaviour<HttpManager>
 	#region お問い合わせ・シェア
 	public void sendMail()
 	{
-		string subject = "ぷちドラシル お問い合わせ";
+		string subject = "お問い合わせ";
 		string body = "会員ID : " + memberId + "\nアプリバージョン : " + APP_VERSION + "\n\nお問い合わせ内容をご記入ください。\n";
 		Application.OpenURL("mailto:" + CONTACT_MAIL + "?subject=" + Uri.EscapeDataString(subject) + "&body=" + Uri.EscapeDataString(body));
 	}

@@ -34,7 +34,6 @@ public class ShareConf : MonoBehaviour {
 		}
 		msg += "ステージ：" + playerObj.GetComponent<PlayerParam>().nowStage.ToString() + "\n";
 		msg += "秒間ダメージ：" + SingletonMonoBehaviour<DigitManager>.Instance.ConDigitText(GameObject.Find("Dps").GetComponent<CalcDps>().totalDps) + "\n";
-		msg += "\n【ぷちドラシル】\n";
 		transform.FindChild("Text").GetComponent<Text>().text = msg;
 	}
 

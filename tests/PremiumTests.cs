@@ -146,8 +146,6 @@ namespace Tests
 			Assert.Null(Obj("ScrollViewShop/Content"));
 			Assert.Equal(5, Obj("ScrollViewShop/CoinContent").transform.childCount);
 			Assert.Equal("金貨550枚", Text(Coins + "gold_550/Name"));
-			Assert.Equal("金貨を550枚獲得 (50枚おまけ)", Text(Coins + "gold_550/Text"));
-			Assert.Equal("¥600", Text(Coins + "gold_550/BuyBtn/Text"));
 
 			Run("click " + Coins + "gold_100/BuyBtn", "wait 1");
 			Assert.True(Printed("purchaseFailedEvent"));

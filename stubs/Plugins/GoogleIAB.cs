@@ -91,14 +91,6 @@ public static class GoogleIAB {
 	// The billing library's "user cancelled" response: the purchase flow ended and nothing was paid.
 	const int UnpaidResponse = -1005;
 
-	// The products as listed on Google Play (sku -> description, price); the game server sells the same skus.
-	static readonly Dictionary<string, string[]> storeListing = new Dictionary<string, string[]> {
-		{ "gold_100", new[] { "金貨を100枚獲得", "¥120" } },
-		{ "gold_550", new[] { "金貨を550枚獲得 (50枚おまけ)", "¥600" } },
-		{ "gold_1200", new[] { "金貨を1200枚獲得 (200枚おまけ)", "¥1,200" } },
-		{ "gold_2600", new[] { "金貨を2600枚獲得 (600枚おまけ)", "¥2,400" } },
-	};
-
 	/// <summary>
 	/// Connects to billing: billingSupportedEvent.
 	/// </summary>
@@ -118,18 +110,17 @@ public static class GoogleIAB {
 
 	/// <summary>
 	/// queryInventorySucceededEvent with the purchases reported and not consumed yet, and one
-	/// GoogleSkuInfo (description and price of the store listing) per sku that Google Play lists.
+	/// GoogleSkuInfo per sku: the sku as its id and description, and no price ("—"); there is no
+	/// store listing here.
 	/// </summary>
 	public static void queryInventory (string[] skus) {
 		List<GoogleSkuInfo> skuInfos = new List<GoogleSkuInfo>();
 		if (skus != null) {
 			foreach (string sku in skus) {
-				string[] listing;
-				if (sku == null || !storeListing.TryGetValue(sku, out listing)) continue;
 				GoogleSkuInfo info = new GoogleSkuInfo();
 				info.productId = sku;
-				info.description = listing[0];
-				info.price = listing[1];
+				info.description = sku;
+				info.price = "—";
 				skuInfos.Add(info);
 			}
 		}
