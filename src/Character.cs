@@ -559,6 +559,6 @@ public class Character : Token {
     }
     //allLvUpやExchangeでのやつ
     public void ReloadNeedMoneys(){
-        needMoneys = Usually.Formula.GetUnitGoldBigs(lv, needMoney, UnitBaseParam.baseNeedMoney, Player.money, maxLv, (downRateCost));
+        needMoneys = Usually.Formula.GetUnitGoldBigs(lv, needMoney, UnitBaseParam.baseNeedMoney, Player.money, maxLv, (downRateCost + downRateCostOther));
 	}
 }

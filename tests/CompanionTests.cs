@@ -301,5 +301,214 @@ namespace Tests
 			Assert.Equal("[73]", PlayerPrefs.GetString("SAVE_SUMMON_UNITS"));
 			NoExceptions();
 		}
+		[Fact]
+		public void UpRateSkillSortsPassiveAndEvolutionSkillTypesIntoTheirRates()
+		{
+			StartAt(1);
+			UpRateSkill up = Usually.UpRateSkill;
+			// passive: 1 self, 2 tap, 3 all companions, 4 critical rate, 5 critical damage, 6 silver
+			for (int type = 1; type <= 6; type++)
+			{
+				up.PSkillCon(5, type, type * 10);
+			}
+			Assert.Equal(10f, up.heroAtkUpRate[5]);
+			Assert.Equal(20f, up.valAtkUpRateP);
+			Assert.Equal(30f, up.allAtkUpRate);
+			Assert.Equal(40, up.valCriUpRateP);
+			Assert.Equal(50f, up.valCriDamUpRateP);
+			Assert.Equal(60f, up.moneyUpRateP);
+
+			// evolution: [name, text, type, default, step, max, target 1, target 2]
+			System.Func<int, string[]> detail = type => new[] { "", "", type.ToString(), "0", "0", "10", "7", "8" };
+			foreach (int type in new[] { 1, 2, 3, 4, 5, 6, 7, 11, 12, 14, 15, 16 })
+			{
+				up.ESkillCon(5, detail(type), 2.5f);
+			}
+			Assert.Equal(12.5f, up.heroAtkUpRate[5]);
+			Assert.Equal(5f, up.heroAtkUpRate[7]);
+			Assert.Equal(2.5f, up.heroAtkUpRate[8]);
+			Assert.Equal(2.5f, up.typeAtkUpRate[7]);
+			Assert.Equal(32.5f, up.allAtkUpRate);
+			Assert.Equal(22.5f, up.valAtkUpRate);
+			Assert.Equal(2.5f, up.valAtkUpRateE);
+			Assert.Equal(42, up.valCriUpRate);
+			Assert.Equal(2, up.valCriUpRateE);
+			Assert.Equal(52.5f, up.valCriDamUpRate);
+			Assert.Equal(2.5f, up.valCriDamUpRateE);
+			Assert.Equal(62.5f, up.moneyUpRate);
+			Assert.Equal(2.5f, up.moneyUpRateE);
+			Assert.Equal(2.5f, up.typeCostDownRate[7]);
+			Assert.Equal(2.5f, up.allCostDownRate);
+
+			// a companion's attack rate: all + its own + its type; its cost rate: all + its type
+			Assert.Equal(32.5f + 12.5f, up.GetMyAtkUpRate(5, 1));
+			Assert.Equal(32.5f + 2.5f + 2.5f, up.GetMyAtkUpRate(8, 7));
+			Assert.Equal(5f, up.GetMyCostDownRate(7));
+			Assert.Equal(2.5f, up.GetMyCostDownRate(1));
+			NoExceptions();
+		}
+
+		[Fact]
+		public void EvolutionSkillsAddFriendLevelAndValkyrieBonusesAndCutCosts()
+		{
+			StartAt(10, "1" + new string('0', 24));
+			Summon(1);
+			Summon(3);
+			Summon(4);
+
+			// 4 at evolution 4: 全軍鼓舞 all +5, なかよしコンビ +20 while 7 is there, 一族の結束 type 2 cost -5, 大商人の知恵 all cost -3
+			Character c4 = Hero(4);
+			c4.evolv = 4;
+			c4.InitParam();
+			Assert.Equal(5f, c4.GetOwnAtkUpRate());
+			Summon(7);
+			Assert.Equal(25f, c4.GetOwnAtkUpRate());
+
+			// 1 at level 20, evolution 3: passive self +10, 渾身の一撃 +10, 友情の誓い 3 +10, 成長の証 its level + 10%
+			Character c1 = Hero(1);
+			c1.lv = 20;
+			c1.evolv = 3;
+			c1.InitParam();
+			Assert.Equal(5f + 10f + 10f + 20f + 2f, c1.GetOwnAtkUpRate());
+
+			// 3 at evolution 4: 一族の誇り type 1 +5, 節約術 own cost -5, 勇者の導き 10% of the valkyrie's level (floored)
+			Character c3 = Hero(3);
+			c3.evolv = 4;
+			c3.InitParam();
+			Usually.Unit.lv = 37;
+			Assert.Equal(5f + 10f + 5f + 3f, c3.GetOwnAtkUpRate());
+			Run("wait 0.3");
+			Assert.Equal(c3.atk, Usually.Formula.GetUnitAtkBig(1, 23) * 123 / 100);
+
+			// 3's level-up costs -5 (own) -3 (all): slot 2 costs 45 at level 1; the batch rows too
+			Assert.Equal(Usually.Formula.GetUnitGoldBig(1, 45, 8f), c3.needMoney);
+			Assert.Equal(41, (int)c3.needMoney);
+			c3.ReloadNeedMoneys();
+			Assert.Equal(Usually.Formula.GetUnitGoldBigs(1, c3.needMoney, 45, 0, 4000, 8f)[1][0], c3.needMoneys[1][0]);
+			// 4 (type 2): -5 (type) -3 (all)
+			Assert.Equal(Usually.Formula.GetUnitGoldBig(1, 60, 8f), c4.needMoney);
+			NoExceptions();
+		}
+
+		/// <summary>A seed whose first Random.Range(0, 100) is wanted.</summary>
+		static int Seed(System.Func<float, bool> wanted)
+		{
+			for (int seed = 1; ; seed++)
+			{
+				Random.InitState(seed);
+				if (wanted(Random.Range(0f, 100f)))
+				{
+					return seed;
+				}
+			}
+		}
+
+		[Fact]
+		public void SpecialBlowsStrikeByTheirChance()
+		{
+			StartAt(5, "0");
+			Summon(1);
+			Summon(7);
+			Boss boss = Get<Boss>("UnitCanvas/Boss");
+			boss.bossType = 2;
+			boss.maxHp = boss.nowHp = 1000000000;
+
+			// 全力攻撃 at skill level 10: 140% of its attack, with a chance of level / 2 = 5%
+			Character c1 = Hero(1);
+			c1.eSkillList[4][2] = 10;
+			c1.evolv = 5;
+			c1.InitParam();
+			BigInteger hp = boss.nowHp;
+			Random.InitState(Seed(r => r >= 5f));
+			c1.StartCoroutine("Do_SpBlow");
+			Assert.Equal(hp - c1.atk, boss.nowHp);
+			hp = boss.nowHp;
+			Random.InitState(Seed(r => r < 5f));
+			c1.StartCoroutine("Do_SpBlow");
+			Assert.Equal(hp - c1.atk * 140 / 100, boss.nowHp);
+
+			// 一撃必殺 at skill level 5: a 5% chance to fell a common enemy (bossType 1) at once, never a boss
+			Character c7 = Hero(7);
+			c7.eSkillList[4][2] = 5;
+			c7.evolv = 5;
+			c7.InitParam();
+			int hit = Seed(r => r < 5f);
+			hp = boss.nowHp;
+			Random.InitState(hit);
+			c7.StartCoroutine("Do_SpBlow");
+			Assert.Equal(hp - c7.atk, boss.nowHp);
+			boss.bossType = 1;
+			Random.InitState(hit);
+			c7.StartCoroutine("Do_SpBlow");
+			Assert.Equal(0, (int)boss.nowHp);
+			NoExceptions();
+		}
+
+		[Fact]
+		public void AinParamGivesSlotValuesEvolutionCapsAndShardCosts()
+		{
+			StartAt(1);
+			AinParam ain = Usually.AinParam;
+			ain.GetAinParam(1, 1);
+			Assert.Equal(new[] { 1, 2 }, new[] { ain.baseAtk, ain.baseUpAtk });
+			Assert.Equal(new[] { 100f, 10f, 10f }, new[] { ain.baseSummonMoney, ain.baseNeedMoney, ain.baseNeedMoneyUp });
+			ain.GetAinParam(30, 1);
+			Assert.Equal(new[] { 30, 31 }, new[] { ain.baseAtk, ain.baseUpAtk });
+			Assert.Equal(new[] { 9500f, 410f, 40f }, new[] { ain.baseSummonMoney, ain.baseNeedMoney, ain.baseNeedMoneyUp });
+			Assert.Throws<System.IndexOutOfRangeException>(() => ain.GetAinParam(31, 1));
+
+			for (int evo = 0; evo <= 5; evo++)
+			{
+				Assert.Equal(new[] { 500, 1000, 2000, 3000, 4000, 5000 }[evo], ain.GetMaxLv(evo));
+				Assert.Equal(new[] { 1, 10, 100, 500, 1000, 0 }[evo], ain.GetNeedKakera(evo));
+			}
+			Assert.Throws<System.IndexOutOfRangeException>(() => ain.GetMaxLv(6));
+
+			// slot n (from 0): mantissa × 10^exponent, the exponent 0 meaning none
+			Assert.Equal(14, (int)ain.CalcBaseDps(0));
+			Assert.Equal(553, (int)ain.CalcBaseDps(5));
+			Assert.Equal(173 * 10, (int)ain.CalcBaseDps(6));
+			Assert.Equal(573 * BigInteger.Pow(10, 279), ain.CalcBaseDps(29));
+			Assert.Equal(30, (int)ain.CalcSummonMoney(0));
+			Assert.Equal(110 * 10, (int)ain.CalcSummonMoney(5));
+			NoExceptions();
+		}
+
+		[Fact]
+		public void UnitCostRowsStopAtTheLevelCap()
+		{
+			StartAt(1);
+			FormulaSum f = Usually.Formula;
+			Assert.Equal(30, (int)f.GetUnitGoldBig(1, 30, 0f));
+			Assert.Equal(32, (int)f.GetUnitGoldBig(2, 30, 0f));
+
+			// three levels below the cap +10 and +100 raise three levels for their sum
+			BigInteger need = f.GetUnitGoldBig(497, 30, 0f);
+			BigInteger[][] rows = f.GetUnitGoldBigs(497, need, 30, 0, 500, 0f);
+			Assert.Equal(new[] { need, f.GetUnitGoldBig(498, 30, 0f), 1 }, rows[0]);
+			BigInteger three = need + f.GetUnitGoldBig(498, 30, 0f) + f.GetUnitGoldBig(499, 30, 0f);
+			Assert.Equal(new[] { three, f.GetUnitGoldBig(500, 30, 0f), 3 }, rows[1]);
+			Assert.Equal(rows[1], rows[2]);
+
+			// at the cap nothing is raised and nothing costs
+			need = f.GetUnitGoldBig(500, 30, 0f);
+			rows = f.GetUnitGoldBigs(500, need, 30, 0, 500, 0f);
+			for (int i = 0; i < 3; i++)
+			{
+				Assert.Equal(new[] { BigInteger.Zero, need, BigInteger.Zero }, rows[i]);
+			}
+
+			// cost down: every level of the row, at most 90%
+			need = f.GetUnitGoldBig(995, 45, 8f);
+			rows = f.GetUnitGoldBigs(995, need, 45, 0, 1000, 8f);
+			BigInteger five = 0;
+			for (int lv = 995; lv < 1000; lv++)
+			{
+				five += f.GetUnitGoldBig(lv, 45, 8f);
+			}
+			Assert.Equal(new[] { five, f.GetUnitGoldBig(1000, 45, 8f), 5 }, rows[2]);
+			Assert.Equal(100, (int)f.GetUnitGoldBig(1, 1000, 95f));
+			NoExceptions();
+		}
 	}
 }
