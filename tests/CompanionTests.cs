@@ -378,7 +378,7 @@ namespace Tests
 			Usually.Unit.lv = 37;
 			Assert.Equal(5f + 10f + 5f + 3f, c3.GetOwnAtkUpRate());
 			Run("wait 0.3");
-			Assert.Equal(c3.atk, Usually.Formula.GetUnitAtkBig(1, 23) * 123 / 100);
+			Assert.Equal(Usually.Formula.GetUnitAtkBig(1, 23) * 123 / 100, c3.atk);
 
 			// 3's level-up costs -5 (own) -3 (all): slot 2 costs 45 at level 1; the batch rows too
 			Assert.Equal(Usually.Formula.GetUnitGoldBig(1, 45, 8f), c3.needMoney);
