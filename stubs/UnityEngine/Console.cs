@@ -157,6 +157,9 @@ namespace UnityEngine
 			}
 			string[] cm = parts[1].Split('.');
 			Component comp = go.components.FirstOrDefault(c => c.GetType().Name == cm[0] && !c.destroyed);
+			// A button's listener may call the script of the row it sits in: the nearest parent that has it
+			for (Transform p = go.transform.parent; comp == null && p != null; p = p.parent)
+				comp = p.gameObject.components.FirstOrDefault(c => c.GetType().Name == cm[0] && !c.destroyed);
 			if (comp == null)
 			{
 				Print("call: " + path + " has no " + cm[0]);
