@@ -287,7 +287,7 @@ public class CheckValNode : Token {
 
         yield return new WaitForSeconds(1.0f);
 
-        if (this.btnTapNum - 1 <= 0) {
+        if (this.btnTapNum - 1 < 0) {
             yield break;
         }
 

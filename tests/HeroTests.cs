@@ -76,15 +76,19 @@ namespace Tests
 			Run("wait 3");
 			Assert.Null(Obj(Node + "/Button2"));
 
-			// a double tap: two single levels, and the batch buttons
+			// taps more than a second apart are single levels; a double tap also opens the batch buttons
+			Run("call " + Node + "/Button1 CheckValNode.StartPush", "call " + Node + "/Button1 CheckValNode.StopPush", "wait 1.2",
+				"call " + Node + "/Button1 CheckValNode.StartPush", "call " + Node + "/Button1 CheckValNode.StopPush", "wait 1.2");
+			Assert.Equal(cap - 5, Hero.lv);
+			Assert.Null(Obj(Node + "/Button2"));
 			Run("call " + Node + "/Button1 CheckValNode.StartPush", "call " + Node + "/Button1 CheckValNode.StopPush",
 				"call " + Node + "/Button1 CheckValNode.StartPush", "call " + Node + "/Button1 CheckValNode.StopPush");
-			Assert.Equal(cap - 5, Hero.lv);
+			Assert.Equal(cap - 3, Hero.lv);
 			Assert.NotNull(Obj(Node + "/Button3"));
-			Assert.Equal("+5", Text(Node + "/Button2/Msg"));
+			Assert.Equal("+3", Text(Node + "/Button2/Msg"));
 
 			BigInteger cost = 0;
-			for (int lv = cap - 5; lv < cap; lv++)
+			for (int lv = cap - 3; lv < cap; lv++)
 			{
 				cost += Formula.GetValGoldBig(lv);
 			}
@@ -96,6 +100,206 @@ namespace Tests
 			Assert.False(Interactable(Node + "/Button1"));
 			Assert.False(Interactable(Node + "/Button2"));
 			Assert.False(Interactable(Node + "/Button3"));
+			NoExceptions();
+		}
+
+		[Fact]
+		public void SkillsUnlockAtTheirHeroLevelThenEachLevelCostsGoldRaisesTheEffectAndIsKept()
+		{
+			NewGame();
+			PlayerPrefs.SetInt("SAVE_VAL_LV", 399);
+			PlayerPrefs.SetString("SAVE_MONEY", BigInteger.Pow(10, 18).ToString());
+			StartMain();
+			OpenHeroPanel();
+			string five = Val + "/Content/MenuNodeSkill5";
+			Assert.Equal("Lv 400", Text(five + "/NeedLv/Text"));
+			Assert.Null(Obj(five + "/LvUpBtn"));
+			Run("call " + five + "/LvUpBtn CheckValSkillNode5.lvUP");
+			Assert.True(Printed("call refused: " + five + "/LvUpBtn is not an active object"));
+
+			Run("call " + Node + "/Button1 CheckValNode.StartPush", "call " + Node + "/Button1 CheckValNode.StopPush", "wait 0.2");
+			Assert.Null(Obj(five + "/NeedLv"));
+			Assert.NotNull(Obj(five + "/LvUpBtn"));
+
+			string[] before = new string[5];
+			for (int n = 1; n <= 5; n++)
+			{
+				string node = Val + "/Content/MenuNodeSkill" + n;
+				before[n - 1] = Text(node + "/SkillText/Text");
+				int needLv = Get<Skills>("UICanvas/SkillBtns").needLv[n - 1];
+				BigInteger cost = Formula.GetValSkillMoneyBig(1, Formula.GetValGoldBig(needLv), n - 1);
+				Assert.Equal(DigitManager.Instance.ConDigitText(cost), Text(node + "/LvUpBtn/Text"));
+				BigInteger money = Player.money;
+				Run("call " + node + "/LvUpBtn CheckValSkillNode" + n + ".lvUP");
+				Assert.Equal(money - cost, Player.money);
+				Assert.Equal("2", Text(node + "/Param1"));
+				Assert.NotEqual(before[n - 1], Text(node + "/SkillText/Text"));
+			}
+			Assert.Equal("敵にタップの<color=red>150</color>倍ダメージ", Text(Val + "/Content/MenuNodeSkill1/SkillText/Text"));
+
+			Restart();
+			StartMain();
+			Assert.Equal(new[] { 2, 2, 2, 2, 2 }, Get<Skills>("UICanvas/SkillBtns").nowLv);
+			OpenHeroPanel();
+			Assert.Equal("2", Text(five + "/Param1"));
+			NoExceptions();
+		}
+
+		[Fact]
+		public void RayOfTheLastHitsAfterASecondThenCoolsDownEvenOverARestart()
+		{
+			NewGame();
+			PlayerPrefs.SetInt("SAVE_VAL_LV", 50);
+			PlayerPrefs.SetInt("SAVE_STAGE", 100);
+			StartMain();
+			Boss boss = Get<Boss>("UnitCanvas/Boss");
+			BigInteger hp = boss.nowHp;
+			BigInteger dam = Hero.atk + Hero.atk * 10000 / 100;
+			Run("call UICanvas/SkillBtns/SkillBtn1 SkillBtn1.doSkill", "wait 1");
+			Assert.Equal(hp, boss.nowHp);
+			Assert.Equal(1, Get<MissionStatus>("PlayerParam").reachUseSkill);
+			Assert.False(Interactable("UICanvas/SkillBtns/SkillBtn1"));
+			Run("wait 0.2");
+			Assert.Equal(hp - dam, boss.nowHp);
+			Assert.Equal("09:59", Text("UICanvas/SkillBtns/SkillBtn1/Text"));
+
+			Restart();
+			StartMain();
+			// the server's clock is real and the game's simulated: the seconds played count back
+			SkillBtn1 ray = Get<SkillBtn1>("UICanvas/SkillBtns/SkillBtn1");
+			Assert.InRange(ray.timeLeft, 540, 620);
+			Assert.False(Interactable("UICanvas/SkillBtns/SkillBtn1"));
+			Assert.Matches("^(09|10):[0-5][0-9]$", Text("UICanvas/SkillBtns/SkillBtn1/Text"));
+			NoExceptions();
+		}
+
+		[Fact]
+		public void InfinityFeatherAttacksOnItsOwnForItsTimeThenCoolsDown()
+		{
+			NewGame();
+			PlayerPrefs.SetInt("SAVE_VAL_LV", 100);
+			PlayerPrefs.SetInt("SAVE_STAGE", 100);
+			StartMain();
+			Boss boss = Get<Boss>("UnitCanvas/Boss");
+			BigInteger hp = boss.nowHp;
+			Run("call UICanvas/SkillBtns/SkillBtn2 SkillBtn2.doSkill", "wait 0.9");
+			Assert.Equal(hp - 4 * Hero.atk, boss.nowHp);
+			Assert.Equal("<color=yellow>00:30</color>", Text("UICanvas/SkillBtns/SkillBtn2/Text"));
+			Assert.Equal(1, Get<MissionStatus>("PlayerParam").reachUseSkill);
+			Run("wait 30");
+			hp = boss.nowHp;
+			Run("wait 1");
+			Assert.Equal(hp, boss.nowHp);
+			Assert.Matches("^19:2[0-9]$", Text("UICanvas/SkillBtns/SkillBtn2/Text"));
+			Assert.False(Interactable("UICanvas/SkillBtns/SkillBtn2"));
+			NoExceptions();
+		}
+
+		[Fact]
+		public void AllOfForceAddsTheCompanionsDpsToTheTapAndTheCommandRaisesTheirAttack()
+		{
+			NewGame();
+			PlayerPrefs.SetInt("SAVE_VAL_LV", 300);
+			PlayerPrefs.SetString("SAVE_SUMMON_UNITS", "[1]");
+			StartMain();
+			CalcDps dps = Get<CalcDps>("UICanvas/StageIcon/Dps");
+			Character companion = Get<Character>("UnitCanvas/Heros/1");
+			dps.totalDps = 5000;
+			BigInteger atk = Hero.atk;
+			Run("call UICanvas/SkillBtns/SkillBtn3 SkillBtn3.doSkill");
+			Assert.Equal(atk + 500, Hero.atk);
+
+			BigInteger before = dps.totalDps;
+			Run("call UICanvas/SkillBtns/SkillBtn4 SkillBtn4.doSkill", "wait 0.1");
+			Assert.Equal(200f, companion.upRate);
+			Assert.Equal(companion.atk * 2, companion.upAtk);
+			Assert.Equal(before + companion.atk / (int)companion.waitTime, dps.totalDps);
+			Assert.Equal(2, Get<MissionStatus>("PlayerParam").reachUseSkill);
+
+			Run("wait 32");
+			Assert.Equal(atk, Hero.atk);
+			Assert.Equal(100f, companion.upRate);
+			Assert.Equal(before, dps.totalDps);
+			Assert.Matches("^14:[0-5][0-9]$", Text("UICanvas/SkillBtns/SkillBtn3/Text"));
+			Assert.Matches("^29:[0-5][0-9]$", Text("UICanvas/SkillBtns/SkillBtn4/Text"));
+			NoExceptions();
+		}
+
+		[Fact]
+		public void GoldenSwordPaysOnEachTapAndItsHalfTimeBonusLeavesItReady()
+		{
+			NewGame();
+			PlayerPrefs.SetInt("SAVE_VAL_LV", 400);
+			PlayerPrefs.SetInt("SAVE_STAGE", 100);
+			StartMain();
+			const string btn = "UICanvas/SkillBtns/SkillBtn5";
+			Skills skills = Get<Skills>("UICanvas/SkillBtns");
+			SkillBtn5 sword = Get<SkillBtn5>(btn);
+			Boss boss = Get<Boss>("UnitCanvas/Boss");
+
+			// the helper's bonus: half the time, no cooldown, no skill mission
+			Run("call PlayerParam SurpriseBox.DoSurprise 3", "wait 0.5");
+			Assert.Equal(5f, skills.dropMoneyRate);
+			Assert.Equal("<color=yellow>00:15</color>", Text(btn + "/Text"));
+			Assert.False(Interactable(btn));
+			Run("wait 16");
+			Assert.Equal(0f, skills.dropMoneyRate);
+			Assert.Equal(1f, sword.CoolDown.fillAmount);
+			Assert.True(Interactable(btn));
+			Assert.Equal(0, Get<MissionStatus>("PlayerParam").reachUseSkill);
+
+			Run("call " + btn + " SkillBtn5.doSkill", "wait 0.5");
+			BigInteger money = Player.money;
+			BigInteger pay = boss.getMoneyWave * 5 / 100;
+			Assert.True(pay > 0);
+			Run("tap Touch", "wait 1.6");
+			Assert.Equal(money + pay, Player.money);
+			Assert.Equal(1, Get<MissionStatus>("PlayerParam").reachUseSkill);
+
+			Run("wait 30");
+			Assert.Equal(0f, skills.dropMoneyRate);
+			money = Player.money;
+			Run("tap Touch", "wait 1.6");
+			Assert.Equal(money, Player.money);
+			Assert.Equal(0f, sword.CoolDown.fillAmount);
+			Assert.Matches("^59:[0-5][0-9]$", Text(btn + "/Text"));
+			NoExceptions();
+		}
+
+		[Fact]
+		public void ArtifactsShortenARecastAndLengthenASkillForTheButtons()
+		{
+			NewGame();
+			PlayerPrefs.SetInt("SAVE_VAL_LV", 100);
+			PlayerPrefs.SetString("SAVE_ARTIFACTS", "{\"0\":3,\"1\":2}");
+			StartMain();
+			Skills skills = Get<Skills>("UICanvas/SkillBtns");
+			Assert.Equal(600 - 600 * 9 / 100, skills.skillTime[0, 1]);
+			Assert.Equal(30 + 30 * 20 / 100, skills.skillTime[1, 0]);
+
+			Player.LvUpArtifact(0, 0f);
+			Assert.Equal(600 - 600 * 11 / 100, skills.skillTime[0, 1]);
+			Run("wait 0.1", "call UICanvas/SkillBtns/SkillBtn1 SkillBtn1.doSkill", "call UICanvas/SkillBtns/SkillBtn2 SkillBtn2.doSkill", "wait 0.1");
+			Assert.Equal(534, Get<SkillBtn1>("UICanvas/SkillBtns/SkillBtn1").timeLeft);
+			Assert.Equal("08:54", Text("UICanvas/SkillBtns/SkillBtn1/Text"));
+			Assert.Equal("<color=yellow>00:36</color>", Text("UICanvas/SkillBtns/SkillBtn2/Text"));
+			NoExceptions();
+		}
+
+		[Fact]
+		public void RebirthButtonAsksForLevel500ThenOffersRebirth()
+		{
+			NewGame();
+			PlayerPrefs.SetInt("SAVE_VAL_LV", 499);
+			PlayerPrefs.SetString("SAVE_MONEY", BigInteger.Pow(10, 16).ToString());
+			StartMain();
+			OpenHeroPanel();
+			Assert.Equal("Lv500\n\nで転生", Text(Val + "/MenuValRein/ReinBtn/Text"));
+			Assert.False(Interactable(Val + "/MenuValRein/ReinBtn"));
+
+			Run("call " + Node + "/Button1 CheckValNode.StartPush", "call " + Node + "/Button1 CheckValNode.StopPush", "wait 0.1");
+			Assert.Equal("転生", Text(Val + "/MenuValRein/ReinBtn/Text"));
+			Assert.True(Interactable(Val + "/MenuValRein/ReinBtn"));
 			NoExceptions();
 		}
 	}
