@@ -274,7 +274,7 @@ public class SkillBtn5 : MonoBehaviour
 			//銀貨獲得を止める
 			Skills.dropMoneyRate = 0;
 
-			// おまけ発動でクールタイムが無ければ、すぐ次のおまけを受けられるよう満タンに戻す
+			// おまけ発動でクールタイムが無ければ使える時と同じ満タンに戻す (CmMenuは満タンの時だけおまけを勧める)
 			if(isOmake && timeLeft <= 0){
 				CoolDown.fillAmount = 1;
 			}else{
@@ -319,13 +319,5 @@ public class SkillBtn5 : MonoBehaviour
 		yield return new WaitForSeconds(0.1f);
 
 		yield return StartCoroutine(coolDown());
-	}
-
-
-	/// <summary>
-	/// スキルボタンを不活性にする
-	/// </summary>
-	public void BtnOff(){
-		btn.interactable = false;
 	}
 }

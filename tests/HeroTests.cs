@@ -302,5 +302,79 @@ namespace Tests
 			Assert.True(Interactable(Val + "/MenuValRein/ReinBtn"));
 			NoExceptions();
 		}
+
+		[Fact]
+		public void HeroCostAttackAndTheBatchRowsUpToTheCap()
+		{
+			NewGame();
+			StartMain();
+			FormulaSum f = Formula;
+			Assert.Equal(new BigInteger[] { 5, 5, 9, 137 }, new[] { f.GetValGoldBig(1), f.GetValGoldBig(2), f.GetValGoldBig(11), f.GetValGoldBig(50) });
+			Assert.Equal(new BigInteger[] { 1, 4856, 6798 }, new[] { f.GetValAtkBig(1, 0, 0), f.GetValAtkBig(100, 0, 0), f.GetValAtkBig(100, 20, 2) });
+			Assert.Equal(137 * 30 * 4, f.GetValSkillMoneyBig(3, 137, 2));
+
+			// {cost, next cost, levels}: the cost of each level from lv on, the first at the given needMoney
+			BigInteger[][] rows = f.GetValGoldBigs(1, 5, 0);
+			Assert.Equal(new BigInteger[] { 5, 5, 1 }, rows[0]);
+			Assert.Equal(new BigInteger[] { 66, 9, 10 }, rows[1]);
+			Assert.Equal(new BigInteger[] { 61861, 4338, 100 }, rows[2]);
+
+			int cap = GameDefines.Define.VALMAXLV;
+			rows = f.GetValGoldBigs(cap - 3, f.GetValGoldBig(cap - 3), 0);
+			BigInteger three = f.GetValGoldBig(cap - 3) + f.GetValGoldBig(cap - 2) + f.GetValGoldBig(cap - 1);
+			Assert.Equal(new[] { three, f.GetValGoldBig(cap), 3 }, rows[1]);
+			Assert.Equal(rows[1], rows[2]);
+			rows = f.GetValGoldBigs(cap, 7, 0);
+			Assert.Equal(new BigInteger[] { 0, 7, 0 }, rows[1]);
+			Assert.Equal(new BigInteger[] { 0, 7, 0 }, rows[2]);
+		}
+
+		[Fact]
+		public void SkillTimesAreWorkedOutFromTheBaseSoTheyDoNotStack()
+		{
+			NewGame();
+			StartMain();
+			Skills skills = Get<Skills>("UICanvas/SkillBtns");
+			skills.UpdateRecastTime(0, 20);
+			skills.UpdateRecastTime(0, 20);
+			Assert.Equal(480, skills.skillTime[0, 1]);
+			skills.UpdateRecastTime(0, 10);
+			Assert.Equal(540, skills.skillTime[0, 1]);
+			skills.UpdateDoTime(1, 50);
+			skills.UpdateDoTime(1, 50);
+			Assert.Equal(45, skills.skillTime[1, 0]);
+			Assert.Equal(600, skills.skillTime[0, 3]);
+			Assert.Equal(30, skills.skillTime[1, 2]);
+		}
+
+		[Fact]
+		public void HeroAttackAddsTapSkillAndForceBonusesAndCriticalsAddToTheirBase()
+		{
+			NewGame();
+			PlayerPrefs.SetInt("SAVE_VAL_LV", 100);
+			StartMain();
+			UpRateSkill up = Get<UpRateSkill>("PlayerParam");
+			Player.upTapRate = 20;
+			up.valAtkUpRate = 50;
+			Player.upTapCriRate = 4;
+			up.valCriUpRate = 5;
+			Player.upTapCriMag = 100;
+			up.valCriDamUpRate = 50;
+			Run("wait 0.1");
+			Hero.UpRateForce = 30;
+			Hero.InitParam();
+			Assert.Equal(new BigInteger(4856), Hero.atkDef);
+			Assert.Equal(new BigInteger(4856 + 971 + 2428 + 30), Hero.atk);
+			Assert.Equal(10, Hero.criRate);
+			Assert.Equal(Hero.atk + Hero.atk * 550 / 100, Hero.CalCriDam());
+
+			// Valkyrie's spear: per companion
+			Player.ainArtRate = 20;
+			Player.NowUnitWaku = 2;
+			Hero.UpRateForce = 0;
+			Hero.InitParam();
+			Assert.Equal(new BigInteger(6798 + 1359 + 3399), Hero.atk);
+			NoExceptions();
+		}
 	}
 }
