@@ -155,7 +155,9 @@ namespace Tests
 			Boss boss = Get<Boss>("UnitCanvas/Boss");
 			BigInteger hp = boss.nowHp;
 			BigInteger dam = Hero.atk + Hero.atk * 10000 / 100;
-			Run("call UICanvas/SkillBtns/SkillBtn1 SkillBtn1.doSkill", "wait 1");
+			Run("call UICanvas/SkillBtns/SkillBtn1 SkillBtn1.doSkill");
+			float used = Time.realtimeSinceStartup;
+			Run("wait 1");
 			Assert.Equal(hp, boss.nowHp);
 			Assert.Equal(1, Get<MissionStatus>("PlayerParam").reachUseSkill);
 			Assert.False(Interactable("UICanvas/SkillBtns/SkillBtn1"));
@@ -165,9 +167,8 @@ namespace Tests
 
 			Restart();
 			StartMain();
-			// the server's clock is real and the game's simulated: the seconds played count back
-			SkillBtn1 ray = Get<SkillBtn1>("UICanvas/SkillBtns/SkillBtn1");
-			Assert.InRange(ray.timeLeft, 540, 620);
+			// the server's clock is real time: the simulated seconds before the use come on top
+			Assert.InRange(Get<SkillBtn1>("UICanvas/SkillBtns/SkillBtn1").timeLeft, 540, 600 + (int)used + 1);
 			Assert.False(Interactable("UICanvas/SkillBtns/SkillBtn1"));
 			Assert.Matches("^(09|10):[0-5][0-9]$", Text("UICanvas/SkillBtns/SkillBtn1/Text"));
 			NoExceptions();
@@ -248,7 +249,9 @@ namespace Tests
 			Assert.True(Interactable(btn));
 			Assert.Equal(0, Get<MissionStatus>("PlayerParam").reachUseSkill);
 
-			Run("call " + btn + " SkillBtn5.doSkill", "wait 0.5");
+			Run("call " + btn + " SkillBtn5.doSkill");
+			float used = Time.realtimeSinceStartup;
+			Run("wait 0.5");
 			BigInteger money = Player.money;
 			BigInteger pay = boss.getMoneyWave * 5 / 100;
 			Assert.True(pay > 0);
@@ -263,6 +266,11 @@ namespace Tests
 			Assert.Equal(money, Player.money);
 			Assert.Equal(0f, sword.CoolDown.fillAmount);
 			Assert.Matches("^59:[0-5][0-9]$", Text(btn + "/Text"));
+
+			Restart();
+			StartMain();
+			Assert.InRange(Get<SkillBtn5>(btn).timeLeft, 3540, 3600 + (int)used + 1);
+			Assert.False(Interactable(btn));
 			NoExceptions();
 		}
 
