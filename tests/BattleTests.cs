@@ -243,6 +243,131 @@ namespace Tests
 		}
 
 		[Fact]
+		public void FoeHpAndGoldAtAStageAndGrownAcrossAStageChange()
+		{
+			StartAt(1, 5, 1);
+			FormulaSum f = Get<FormulaSum>("PlayerParam");
+			// ×124% a stage, ×106% more when the background changes (stage 6); bosses ×10 less the equipment's %
+			Assert.Equal(30, (int)f.GetBossHpBig(1, 1, 0, 0, 0));
+			Assert.Equal(37, (int)f.GetBossHpBig(2, 1, 0, 0, 0));
+			Assert.Equal(93, (int)f.GetBossHpBig(6, 1, 0, 0, 0));
+			Assert.Equal(37, (int)f.GetBossHpBig(2));
+			Assert.Equal(300, (int)f.GetBossHpBig(1, 2, 0, 0, 0));
+			Assert.Equal(150, (int)f.GetBossHpBig(1, 3, 50, 0, 0));
+			Assert.Equal(30, (int)f.GetBossHpBig(1, 4, 50, 0, 0));
+			// across a stage change from the last stage's hp; back to an earlier stage (rebirth) from the start
+			Assert.Equal(93, (int)f.GetBossHpBig(6, 1, 0, 5, 71));
+			Assert.Equal(50, (int)f.GetBossHpBig(2, 1, 0, 1, 40));
+			Assert.Equal(370, (int)f.GetBossHpBig(2, 2, 0, 2, 37));
+			Assert.Equal(37, (int)f.GetBossHpBig(2, 1, 0, 6, 93));
+
+			// {base, wave foe, stage boss, treasure}
+			Assert.Equal(new BigInteger[] { 60, 3, 30, 60 }, f.GetBossGoldBigs(1, 1, 0, 0, 0, 0f, 0));
+			Assert.Equal(new BigInteger[] { 60, 4, 48, 192 }, f.GetBossGoldBigs(1, 1, 0, 0, 50, 10f, 100));
+			Assert.Equal(new BigInteger[] { 187, 9, 93, 187 }, f.GetBossGoldBigs(6, 1, 5, 142, 0, 0f, 0));
+			Assert.Equal(new BigInteger[] { 74, 3, 37, 74 }, f.GetBossGoldBigs(2, 1, 6, 187, 0, 0f, 0));
+
+			// the live stage boss; the next stage's foe is grown from this stage's hp and gold
+			Run("call UICanvas/BossBtn BossBtn.PushButton");
+			Boss foe = Foe;
+			Assert.Equal(300, (int)foe.maxHp);
+			Assert.Equal(30, (int)foe.dropMoney);
+			foe.moneyEnemyRate = 0f;
+			foe.Damage(foe.nowHp);
+			Run("wait 1.6");
+			Assert.Equal(37, (int)foe.maxHp);
+			Assert.Equal(3, (int)foe.dropMoney);
+			Assert.Equal(74, (int)foe.lastBaseMoney);
+			Assert.Equal("30", Text("UICanvas/StageIcon/HaveMoney"));
+		}
+
+		[Fact]
+		public void NumbersShowThreeDigitsThenTwoDecimalsAndAUnit()
+		{
+			StartAt(1, 0, 1);
+			DigitManager d = SingletonMonoBehaviour<DigitManager>.Instance;
+			Assert.Equal("0", d.ConDigitText(0));
+			Assert.Equal("999", d.ConDigitText(999));
+			Assert.Equal("1.00K", d.ConDigitText(1000));
+			Assert.Equal("1.05K", d.ConDigitText(1050));
+			Assert.Equal("1.50K", d.ConDigitText(1509));
+			Assert.Equal("999.99K", d.ConDigitText(999999));
+			Assert.Equal("1.23M", d.ConDigitText(1234567));
+			Assert.Equal("12.34M", d.ConDigitText(12345678));
+			Assert.Equal("1.00Aa", d.ConDigitText(BigInteger.Pow(10, 15)));
+			Assert.Equal("100.00Mq", d.ConDigitText(BigInteger.Pow(10, 1001)));
+			Assert.Equal("999.99mq", d.ConDigitText(BigInteger.Pow(10, 1002)));
+		}
+
+		[Fact]
+		public void AKillAdvancesTheWaveOnlyForWaveFoesAndEachTypeCountsItsOwnMission()
+		{
+			StartAt(1, 3, 1);
+			Boss foe = Foe;
+			foe.moneyEnemyRate = 0f;
+			foe.Damage(foe.nowHp);
+			Assert.Equal(4, Param.nowWave);
+			Assert.Equal(1, foe.bossType);
+			foe.Damage(1000);
+			Assert.Equal(4, Param.nowWave);
+			Assert.Equal(1, Mission.reachKillNum);
+
+			// a treasure foe counts as a wave; after the fifth comes the stage boss
+			Run("wait 1");
+			foe.bossType = 4;
+			foe.Damage(foe.nowHp);
+			Assert.Equal(5, Param.nowWave);
+			Assert.Equal(2, foe.bossType);
+			Assert.True(foe.isStageBoss);
+			Assert.Equal(1, Mission.reachKillMoneyBossNum);
+
+			// after a retreat the foes do not count
+			Run("wait 2", "call UICanvas/BossBtn BossBtn.PushButton");
+			Assert.Equal(1, foe.bossType);
+			foe.Damage(foe.nowHp);
+			Assert.Equal(5, Param.nowWave);
+			Assert.Equal(1, foe.bossType);
+			Assert.Equal(2, Mission.reachKillNum);
+
+			// a spirit boss is one fewer and leaves the stage and wave alone
+			Run("wait 1");
+			Param.spBossCnt = 2;
+			foe.bossType = 3;
+			foe.Damage(foe.nowHp);
+			Assert.Equal(1, Param.spBossCnt);
+			Assert.Equal(1, Param.nowStage);
+			Assert.Equal(5, Param.nowWave);
+			Assert.Equal(1, Mission.reachKillSplitNum);
+			Assert.Equal(0, Mission.reachKillBossNum);
+			NoExceptions();
+		}
+
+		[Fact]
+		public void HeroSlotsOpenAtTheirStagesAndTheBackgroundChangesEveryFiveStages()
+		{
+			StartAt(2, 0, 1);
+			PlayerParam p = Param;
+			Assert.Equal(new[] { 0, 3, 1 }, new[] { p.NowUnitWakuM, p.needStage, p.nowBgCnt });
+			p.AddStage();
+			Assert.Equal(new[] { 1, 5, 1 }, new[] { p.NowUnitWakuM, p.needStage, p.nowBgCnt });
+			p.nowStage = 9;
+			p.AddStage();
+			Assert.Equal(new[] { 4, 14, 2 }, new[] { p.NowUnitWakuM, p.needStage, p.nowBgCnt });
+			p.AddStage();
+			Assert.Equal(new[] { 4, 14, 3 }, new[] { p.NowUnitWakuM, p.needStage, p.nowBgCnt });
+			p.nowStage = 2800;
+			p.AddStage();
+			Assert.Equal(new[] { 30, 14, 561 }, new[] { p.NowUnitWakuM, p.needStage, p.nowBgCnt });
+			// the last stage: it stays, the waves start again
+			p.nowStage = 3500;
+			p.nowWave = 5;
+			p.AddStage();
+			Assert.Equal(new[] { 3500, 0 }, new[] { p.nowStage, p.nowWave });
+			Run("wait 2");
+			NoExceptions();
+		}
+
+		[Fact]
 		public void RotateTimelineTurnsTheBoneBeforeBetweenAndAfterItsKeyframes()
 		{
 			Spine.Skeleton skeleton = new Spine.Skeleton();

@@ -197,7 +197,7 @@ namespace UnityEngine
 		{
 			StringBuilder line = new StringBuilder(new string(' ', depth * 2)).Append(go.name);
 			Text text = go.GetComponent<Text>();
-			if (text != null) line.Append(" text=\"").Append(text.text).Append('"');
+			if (text != null && text.enabled) line.Append(" text=\"").Append(text.text).Append('"');
 			Slider slider = go.GetComponent<Slider>();
 			if (slider != null) line.Append(" value=").Append(slider.value.ToString(CultureInfo.InvariantCulture));
 			Button button = go.GetComponent<Button>();
