@@ -189,11 +189,21 @@ namespace Tests
 			Assert.Equal("魂ボス", Text("InfoCanvas/InfoMenu/PageTitle/Text"));
 			Run("wait 2");
 
+			// its own 30 s: run out, it waits for another try
 			Run("call UICanvas/SpBossBtn SpBossBtn.PushSpBossBtn");
 			Assert.Equal("魂の番人", Text("Slider/BossName"));
 			Assert.InRange(Get<Timer>("UICanvas/Timer").limit, 29.8f, 30f);
 			Run("wait 1");
 			Assert.InRange(Get<Timer>("UICanvas/Timer").limit, 28.5f, 29.5f);
+			Get<Timer>("UICanvas/Timer").limit = 0.1f;
+			Run("wait 0.5");
+			Assert.NotEqual("魂の番人", Text("Slider/BossName"));
+			Assert.Equal(1, Param.spBossCnt);
+			Assert.NotNull(Obj("UICanvas/SpBossBtn"));
+			Assert.Equal(0, (int)Param.spilit);
+
+			Run("call UICanvas/SpBossBtn SpBossBtn.PushSpBossBtn");
+			Assert.Equal("魂の番人", Text("Slider/BossName"));
 
 			Tap();
 			Assert.Equal(4, (int)Param.spilit);
@@ -348,8 +358,10 @@ namespace Tests
 			StartAt(2, 0, 1);
 			PlayerParam p = Param;
 			Assert.Equal(new[] { 0, 3, 1 }, new[] { p.NowUnitWakuM, p.needStage, p.nowBgCnt });
+			Assert.Null(Obj("MenuBarPanel/HeroMenuBtn/Info"));
 			p.AddStage();
 			Assert.Equal(new[] { 1, 5, 1 }, new[] { p.NowUnitWakuM, p.needStage, p.nowBgCnt });
+			Assert.NotNull(Obj("MenuBarPanel/HeroMenuBtn/Info"));
 			p.nowStage = 9;
 			p.AddStage();
 			Assert.Equal(new[] { 4, 14, 2 }, new[] { p.NowUnitWakuM, p.needStage, p.nowBgCnt });
