@@ -385,22 +385,29 @@ namespace Tests
 			Spine.Skeleton skeleton = new Spine.Skeleton();
 			skeleton.bones.Add(new Spine.Bone(new Spine.BoneData { rotation = 10f }));
 			skeleton.bones.Add(new Spine.Bone(new Spine.BoneData()));
-			Spine.RotateTimeline timeline = new Spine.RotateTimeline(3);
+			Spine.RotateTimeline timeline = new Spine.RotateTimeline(4);
 			timeline.BoneIndex = 1;
 			timeline.SetFrame(0, 1f, 0f);
 			timeline.SetFrame(1, 2f, 90f);
 			timeline.SetFrame(2, 4f, -170f);
+			timeline.SetFrame(3, 6f, 170f);
 			Spine.Bone bone = skeleton.bones.Items[1];
 
+			bone.rotation = 30f;
 			timeline.Apply(skeleton, 0f, 0.5f, null, 1f);
-			Assert.Equal(0f, bone.rotation);
+			Assert.Equal(30f, bone.rotation);
 			timeline.Apply(skeleton, 0f, 1.5f, null, 1f);
 			Assert.Equal(45f, bone.rotation, 3);
-			// 90 to -170 goes the short way, through 180
+			// each turn goes the short way, through 180
 			timeline.Apply(skeleton, 0f, 3f, null, 1f);
 			Assert.Equal(140f, bone.rotation, 3);
-			timeline.Apply(skeleton, 0f, 5f, null, 0.5f);
-			Assert.Equal(165f, bone.rotation, 3);
+			timeline.Apply(skeleton, 0f, 5f, null, 1f);
+			Assert.Equal(180f, bone.rotation, 3);
+			timeline.Apply(skeleton, 0f, 7f, null, 0.5f);
+			Assert.Equal(175f, bone.rotation, 3);
+			bone.rotation = -100f;
+			timeline.Apply(skeleton, 0f, 7f, null, 0.5f);
+			Assert.Equal(-145f, bone.rotation, 3);
 			Assert.Equal(10f, skeleton.bones.Items[0].rotation);
 		}
 	}
