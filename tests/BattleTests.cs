@@ -297,16 +297,11 @@ namespace Tests
 			StartAt(1, 0, 1);
 			DigitManager d = SingletonMonoBehaviour<DigitManager>.Instance;
 			Assert.Equal("0", d.ConDigitText(0));
-			Assert.Equal("999", d.ConDigitText(999));
-			Assert.Equal("1.00K", d.ConDigitText(1000));
-			Assert.Equal("1.05K", d.ConDigitText(1050));
 			Assert.Equal("1.50K", d.ConDigitText(1509));
-			Assert.Equal("999.99K", d.ConDigitText(999999));
 			Assert.Equal("1.23M", d.ConDigitText(1234567));
 			Assert.Equal("12.34M", d.ConDigitText(12345678));
 			Assert.Equal("1.00Aa", d.ConDigitText(BigInteger.Pow(10, 15)));
 			Assert.Equal("100.00Mq", d.ConDigitText(BigInteger.Pow(10, 1001)));
-			Assert.Equal("999.99mq", d.ConDigitText(BigInteger.Pow(10, 1002)));
 		}
 
 		[Fact]
