@@ -168,20 +168,13 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 
 		public static void SetInt(string key, int value) { Values[key] = JsonValue.Create(value); }
-		public static void SetFloat(string key, float value) { Values[key] = JsonValue.Create(value); }
 		public static void SetString(string key, string value) { Values[key] = JsonValue.Create(value ?? ""); }
 
 		public static int GetInt(string key, int defaultValue = 0)
 		{
 			return Values.TryGetValue(key, out JsonNode n) && n is JsonValue v && v.TryGetValue(out int i) ? i : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			return Values.TryGetValue(key, out JsonNode n) && n is JsonValue v && v.TryGetValue(out float f) ? f : defaultValue;
 		}
 
 		public static string GetString(string key, string defaultValue = "")

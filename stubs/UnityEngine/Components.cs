@@ -117,8 +117,6 @@ namespace UnityEngine
 		{
 			if (clip != null) Player.Print("Sound: " + clip.name);
 		}
-
-		public void Stop() { }
 	}
 
 	public struct AnimatorStateInfo
@@ -169,19 +167,10 @@ namespace UnityEngine
 
 	public class Canvas : Behaviour { }
 
+	/// <summary>Nothing is drawn: the alpha set is not kept.</summary>
 	public sealed class CanvasRenderer
 	{
-		float alpha = 1f;
-
-		public void SetAlpha(float value)
-		{
-			alpha = value;
-		}
-
-		public float GetAlpha()
-		{
-			return alpha;
-		}
+		public void SetAlpha(float value) { }
 	}
 }
 
@@ -196,11 +185,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call)
 		{
 			listeners.Add(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			listeners.Clear();
 		}
 
 		public void Invoke()

@@ -150,11 +150,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal bool Live
-		{
-			get { return !destroyed && !isAsset; }
-		}
-
 		public void SetActive(bool value)
 		{
 			if (active == value) return;
@@ -289,10 +284,6 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject
-		{
-			return (T)Activator.CreateInstance(typeof(T), true);
-		}
 	}
 
 	public class TextAsset : Object
@@ -307,7 +298,6 @@ namespace UnityEngine
 		}
 
 		public string text { get { return content; } }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
