@@ -268,40 +268,11 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 		return (child != null) ? child.GetComponent<T>() : null;
 	}
 
-	private PlayerParam GetPlayer()
+	// 未取得(またはシーンが読み直された)なら取り直して返す
+	private T Cached<T>(ref T found) where T : Object
 	{
-		if (Player == null) { GetObject(); }
-		return Player;
-	}
-
-	private Unit GetUnit()
-	{
-		if (Unit == null) { GetObject(); }
-		return Unit;
-	}
-
-	private Skills GetSkills()
-	{
-		if (Skills == null) { GetObject(); }
-		return Skills;
-	}
-
-	private MissionStatus GetMission()
-	{
-		if (Mission == null) { GetObject(); }
-		return Mission;
-	}
-
-	private AinParam GetAinParam()
-	{
-		if (AinParam == null) { GetObject(); }
-		return AinParam;
-	}
-
-	private GameObject GetHeros()
-	{
-		if (Heros == null) { GetObject(); }
-		return Heros;
+		if (found == null) { GetObject(); }
+		return found;
 	}
 
 	//-----------------------------------------------------------------
@@ -330,7 +301,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 	// 無い値はPlayerParamが入れたデフォルトのまま
 	public void LoadUserData()
 	{
-		PlayerParam player = GetPlayer();
+		PlayerParam player = Cached(ref Player);
 		if (player == null)
 		{
 			return;
@@ -346,7 +317,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 
 	public void SaveUserData()
 	{
-		PlayerParam player = GetPlayer();
+		PlayerParam player = Cached(ref Player);
 		if (player == null)
 		{
 			return;
@@ -366,7 +337,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 
 	public void LoadSummonUnitIdData()
 	{
-		PlayerParam player = GetPlayer();
+		PlayerParam player = Cached(ref Player);
 		if (player == null)
 		{
 			return;
@@ -379,7 +350,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 	// 金貨で買ったなかまもいるのですぐ書き出す
 	public void SaveSummonUnitId()
 	{
-		PlayerParam player = GetPlayer();
+		PlayerParam player = Cached(ref Player);
 		if (player == null)
 		{
 			return;
@@ -397,7 +368,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 	// Lv (無ければUnit.Startが入れた1のまま)
 	public void LoadValData()
 	{
-		Unit unit = GetUnit();
+		Unit unit = Cached(ref Unit);
 		if (unit == null)
 		{
 			return;
@@ -408,7 +379,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 
 	public void SaveValData()
 	{
-		Unit unit = GetUnit();
+		Unit unit = Cached(ref Unit);
 		if (unit == null)
 		{
 			return;
@@ -420,7 +391,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 	// スキルLv
 	public void LoadValSkillData()
 	{
-		Skills skills = GetSkills();
+		Skills skills = Cached(ref Skills);
 		JsonData list = LoadJson(VAL_SKILL_LV_KEY);
 		if (skills == null || list == null || !list.IsArray)
 		{
@@ -437,7 +408,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 
 	public void SaveValSkillData()
 	{
-		Skills skills = GetSkills();
+		Skills skills = Cached(ref Skills);
 		if (skills == null)
 		{
 			return;
@@ -471,11 +442,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 		}
 
 		// 表示中のボタンも残り時間0に (カウントダウンは次の1秒で止まり、ボタンが押せるようになる)
-		if (SkillBtn1 == null || SkillBtn5 == null)
-		{
-			GetObject();
-		}
-		if (SkillBtn1 != null) { SkillBtn1.timeLeft = 0; }
+		if (Cached(ref SkillBtn1) != null) { SkillBtn1.timeLeft = 0; }
 		if (SkillBtn2 != null) { SkillBtn2.timeLeft = 0; }
 		if (SkillBtn3 != null) { SkillBtn3.timeLeft = 0; }
 		if (SkillBtn4 != null) { SkillBtn4.timeLeft = 0; }
@@ -488,7 +455,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 
 	public void LoadArtifactData()
 	{
-		PlayerParam player = GetPlayer();
+		PlayerParam player = Cached(ref Player);
 		if (player == null)
 		{
 			return;
@@ -509,7 +476,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 
 	public void SaveArtifactData()
 	{
-		PlayerParam player = GetPlayer();
+		PlayerParam player = Cached(ref Player);
 		if (player == null)
 		{
 			return;
@@ -537,7 +504,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 	// 無い値はMissionStatusが入れた初期値のまま
 	public void LoadMissionData()
 	{
-		MissionStatus mission = GetMission();
+		MissionStatus mission = Cached(ref Mission);
 		JsonData data = LoadJson(MISSION_KEY);
 		if (mission == null || data == null || !data.IsObject)
 		{
@@ -576,7 +543,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 
 	public void SaveMissionData()
 	{
-		MissionStatus mission = GetMission();
+		MissionStatus mission = Cached(ref Mission);
 		if (mission == null)
 		{
 			return;
@@ -621,7 +588,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 	// AinParam (PlayerParamにあるもの) に入れる。Character.SetBaseParamがそこから写す
 	public void LoadAinParamData(string unitId)
 	{
-		AinParam ain = GetAinParam();
+		AinParam ain = Cached(ref AinParam);
 		JsonData data = LoadJson(AIN_PARAM_KEY + unitId);
 		if (ain == null || data == null || !data.IsObject)
 		{
@@ -642,7 +609,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 	// Herosの下の、名前がunitIdのCharacterを保存する
 	public void SaveAinParamData(string unitId)
 	{
-		GameObject heros = GetHeros();
+		GameObject heros = Cached(ref Heros);
 		Transform child = (heros != null) ? heros.transform.FindChild(unitId) : null;
 		Character cha = (child != null) ? child.GetComponent<Character>() : null;
 		if (cha == null)
