@@ -208,13 +208,6 @@ public class HttpManager : SingletonMonoBehaviour<HttpManager>
 	{
 		return url + (url.Contains("?") ? "&" : "?") + "member_id=" + Uri.EscapeDataString(memberId);
 	}
-
-	WWWForm MemberForm()
-	{
-		WWWForm form = new WWWForm();
-		form.AddField("member_id", memberId);
-		return form;
-	}
 	#endregion
 
 	#region 金貨
@@ -233,7 +226,7 @@ public class HttpManager : SingletonMonoBehaviour<HttpManager>
 	IEnumerator DoUpdateGold(GameParam game, int point, int type, int id)
 	{
 		isUpdateGold = true;
-		WWWForm form = MemberForm();
+		WWWForm form = new WWWForm();
 		form.AddField("point", point);
 		form.AddField("type", type);
 		form.AddField("id", id);
@@ -281,13 +274,13 @@ public class HttpManager : SingletonMonoBehaviour<HttpManager>
 			yield return new WaitForSeconds(0.5f);
 		}
 		isStartPtWait = false;
-		yield return StartCoroutine(requestWWW(HostUrl + "/ranking/start", MemberForm(), null));
+		yield return StartCoroutine(requestWWW(HostUrl + "/ranking/start", new WWWForm(), null));
 	}
 
 	// ステージ到達
 	public void addStagePt()
 	{
-		WWWForm form = MemberForm();
+		WWWForm form = new WWWForm();
 		form.AddField("stage", GameObject.Find("PlayerParam").GetComponent<PlayerParam>().nowStage);
 		StartCoroutine(requestWWW(HostUrl + "/ranking/stage", form, null));
 	}
@@ -295,7 +288,7 @@ public class HttpManager : SingletonMonoBehaviour<HttpManager>
 	// 転生
 	public void reinPt()
 	{
-		WWWForm form = MemberForm();
+		WWWForm form = new WWWForm();
 		form.AddField("rein", GameObject.Find("PlayerParam").GetComponent<MissionStatus>().reinNum);
 		StartCoroutine(requestWWW(HostUrl + "/ranking/rein", form, null));
 	}
@@ -312,7 +305,7 @@ public class HttpManager : SingletonMonoBehaviour<HttpManager>
 	// SNSへ投稿 (文と画像をサーバーへ)
 	public void SnsShare(string msg, int type, string imagePath)
 	{
-		WWWForm form = MemberForm();
+		WWWForm form = new WWWForm();
 		form.AddField("type", type);
 		form.AddField("msg", msg);
 		if (File.Exists(imagePath))
