@@ -10,8 +10,6 @@ namespace UnityEngine
 		[NonSerialized] internal Transform parentTransform;
 		[NonSerialized] internal readonly List<Transform> children = new List<Transform>();
 		[NonSerialized] Vector3 localPos;
-		[NonSerialized] Vector3 localScl = new Vector3(1f, 1f, 1f);
-		[NonSerialized] Vector3 localEuler;
 
 		public Transform parent
 		{
@@ -62,8 +60,8 @@ namespace UnityEngine
 		internal void CopyFrom(Transform src)
 		{
 			localPos = src.localPos;
-			localScl = src.localScl;
-			localEuler = src.localEuler;
+			localScale = src.localScale;
+			localEulerAngles = src.localEulerAngles;
 			if (this is RectTransform r && src is RectTransform s) r.CopyRect(s);
 		}
 
@@ -128,59 +126,32 @@ namespace UnityEngine
 			set { localPos = parentTransform == null ? value : value - parentTransform.position; }
 		}
 
-		public Vector3 localScale
-		{
-			get { return localScl; }
-			set { localScl = value; }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return localEuler; }
-			set { localEuler = value; }
-		}
+		public Vector3 localScale { get; set; } = new Vector3(1f, 1f, 1f);
+		public Vector3 localEulerAngles { get; set; }
 
 		public void Rotate(Vector3 eulers)
 		{
-			localEuler = localEuler + eulers;
+			localEulerAngles = localEulerAngles + eulers;
 		}
 	}
 
 	public class RectTransform : Transform
 	{
-		[NonSerialized] Vector2 size = new Vector2(100f, 100f);
-		[NonSerialized] Vector2 min = new Vector2(0.5f, 0.5f);
-		[NonSerialized] Vector2 max = new Vector2(0.5f, 0.5f);
-
 		public Vector2 anchoredPosition
 		{
 			get { return new Vector2(localPosition.x, localPosition.y); }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
 
-		public Vector2 sizeDelta
-		{
-			get { return size; }
-			set { size = value; }
-		}
-
-		public Vector2 anchorMin
-		{
-			get { return min; }
-			set { min = value; }
-		}
-
-		public Vector2 anchorMax
-		{
-			get { return max; }
-			set { max = value; }
-		}
+		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 
 		internal void CopyRect(RectTransform s)
 		{
-			size = s.size;
-			min = s.min;
-			max = s.max;
+			sizeDelta = s.sizeDelta;
+			anchorMin = s.anchorMin;
+			anchorMax = s.anchorMax;
 		}
 	}
 }
