@@ -27,9 +27,6 @@ namespace Tests
 		}
 
 		static Boss Foe { get { return Get<Boss>("UnitCanvas/Boss"); } }
-		static Unit Hero { get { return Get<Unit>("UnitCanvas/valkiry"); } }
-		static PlayerParam Param { get { return Get<PlayerParam>("PlayerParam"); } }
-		static MissionStatus Mission { get { return Get<MissionStatus>("PlayerParam"); } }
 
 		static void Tap(int seed = SEED_NO_CRI)
 		{

@@ -275,7 +275,7 @@ namespace Tests
 			PlayerPrefs.SetInt("SAVE_STAGE", 3);
 			PlayerPrefs.SetInt(NameDefines.CAN_SUMMON, 1);
 			Run("wait 5");
-			string member = PlayerPrefs.GetString("MEMBER_ID");
+			string member = Member();
 			Server.SetGold(member, 600);
 			StartMain();
 			OpenPanel();

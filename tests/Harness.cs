@@ -62,6 +62,17 @@ namespace Tests
 			Assert.Equal("Main", Application.loadedLevelName);
 		}
 
+		/// <summary>The hero, the player's state and the missions in scene "Main".</summary>
+		public static Unit Hero { get { return Get<Unit>("UnitCanvas/valkiry"); } }
+		public static PlayerParam Param { get { return Get<PlayerParam>("PlayerParam"); } }
+		public static MissionStatus Mission { get { return Get<MissionStatus>("PlayerParam"); } }
+
+		/// <summary>The member id that the game server gave this install.</summary>
+		public static string Member()
+		{
+			return PlayerPrefs.GetString(HttpManager.MEMBER_ID_KEY);
+		}
+
 		public static GameObject Obj(string path)
 		{
 			return GameObject.Find(path);

@@ -12,8 +12,6 @@ namespace Tests
 		const string Val = "ScrollMenuMain/ScrollViewVal";
 		const string Node = Val + "/Content/MenuNodeVal";
 
-		static Unit Hero { get { return Get<Unit>("UnitCanvas/valkiry"); } }
-		static PlayerParam Player { get { return Get<PlayerParam>("PlayerParam"); } }
 		static FormulaSum Formula { get { return Get<FormulaSum>("PlayerParam"); } }
 
 		static void OpenHeroPanel()
@@ -38,7 +36,7 @@ namespace Tests
 
 			Run("call " + Node + "/Button1 CheckValNode.StartPush", "call " + Node + "/Button1 CheckValNode.StopPush");
 			Assert.Equal(2, Hero.lv);
-			Assert.Equal(new BigInteger(2), Player.money);
+			Assert.Equal(new BigInteger(2), Param.money);
 			Assert.Equal("2", Text(Node + "/Param1"));
 			Assert.Equal(DigitManager.Instance.ConDigitText(Hero.atk), Text(Node + "/Dps/Text"));
 			Assert.Equal("2", Text(Node + "/Dps/Text"));
@@ -48,12 +46,12 @@ namespace Tests
 			Assert.False(Interactable(Node + "/Button1"));
 			Run("call " + Node + " CheckValNode.StartPush", "call " + Node + " CheckValNode.StopPush", "wait 0.5");
 			Assert.Equal(2, Hero.lv);
-			Assert.Equal(new BigInteger(2), Player.money);
+			Assert.Equal(new BigInteger(2), Param.money);
 
 			Restart();
 			StartMain();
 			Assert.Equal(2, Hero.lv);
-			Assert.Equal(new BigInteger(2), Player.money);
+			Assert.Equal(new BigInteger(2), Param.money);
 			NoExceptions();
 		}
 
@@ -92,10 +90,10 @@ namespace Tests
 			{
 				cost += Formula.GetValGoldBig(lv);
 			}
-			BigInteger before = Player.money;
+			BigInteger before = Param.money;
 			Run("call " + Node + "/Button2 CheckValNode.LvUp 10");
 			Assert.Equal(cap, Hero.lv);
-			Assert.Equal(before - cost, Player.money);
+			Assert.Equal(before - cost, Param.money);
 			Assert.Equal("最大Lv", Text(Node + "/Button1/Msg"));
 			Assert.False(Interactable(Node + "/Button1"));
 			Assert.False(Interactable(Node + "/Button2"));
@@ -129,9 +127,9 @@ namespace Tests
 				int needLv = Get<Skills>("UICanvas/SkillBtns").needLv[n - 1];
 				BigInteger cost = Formula.GetValSkillMoneyBig(1, Formula.GetValGoldBig(needLv), n - 1);
 				Assert.Equal(DigitManager.Instance.ConDigitText(cost), Text(node + "/LvUpBtn/Text"));
-				BigInteger money = Player.money;
+				BigInteger money = Param.money;
 				Run("call " + node + "/LvUpBtn CheckValSkillNode" + n + ".lvUP");
-				Assert.Equal(money - cost, Player.money);
+				Assert.Equal(money - cost, Param.money);
 				Assert.Equal("2", Text(node + "/Param1"));
 				Assert.NotEqual(before[n - 1], Text(node + "/SkillText/Text"));
 			}
@@ -159,7 +157,7 @@ namespace Tests
 			float used = Time.realtimeSinceStartup;
 			Run("wait 1");
 			Assert.Equal(hp, boss.nowHp);
-			Assert.Equal(1, Get<MissionStatus>("PlayerParam").reachUseSkill);
+			Assert.Equal(1, Mission.reachUseSkill);
 			Assert.False(Interactable("UICanvas/SkillBtns/SkillBtn1"));
 			Run("wait 0.2");
 			Assert.Equal(hp - dam, boss.nowHp);
@@ -186,7 +184,7 @@ namespace Tests
 			Run("call UICanvas/SkillBtns/SkillBtn2 SkillBtn2.doSkill", "wait 0.9");
 			Assert.Equal(hp - 4 * Hero.atk, boss.nowHp);
 			Assert.Equal("<color=yellow>00:30</color>", Text("UICanvas/SkillBtns/SkillBtn2/Text"));
-			Assert.Equal(1, Get<MissionStatus>("PlayerParam").reachUseSkill);
+			Assert.Equal(1, Mission.reachUseSkill);
 			Run("wait 30");
 			hp = boss.nowHp;
 			Run("wait 1");
@@ -215,7 +213,7 @@ namespace Tests
 			Assert.Equal(200f, companion.upRate);
 			Assert.Equal(companion.atk * 2, companion.upAtk);
 			Assert.Equal(before + companion.atk / (int)companion.waitTime, dps.totalDps);
-			Assert.Equal(2, Get<MissionStatus>("PlayerParam").reachUseSkill);
+			Assert.Equal(2, Mission.reachUseSkill);
 
 			Run("wait 32");
 			Assert.Equal(atk, Hero.atk);
@@ -247,23 +245,23 @@ namespace Tests
 			Assert.Equal(0f, skills.dropMoneyRate);
 			Assert.Equal(1f, sword.CoolDown.fillAmount);
 			Assert.True(Interactable(btn));
-			Assert.Equal(0, Get<MissionStatus>("PlayerParam").reachUseSkill);
+			Assert.Equal(0, Mission.reachUseSkill);
 
 			Run("call " + btn + " SkillBtn5.doSkill");
 			float used = Time.realtimeSinceStartup;
 			Run("wait 0.5");
-			BigInteger money = Player.money;
+			BigInteger money = Param.money;
 			BigInteger pay = boss.getMoneyWave * 5 / 100;
 			Assert.True(pay > 0);
 			Run("tap Touch", "wait 1.6");
-			Assert.Equal(money + pay, Player.money);
-			Assert.Equal(1, Get<MissionStatus>("PlayerParam").reachUseSkill);
+			Assert.Equal(money + pay, Param.money);
+			Assert.Equal(1, Mission.reachUseSkill);
 
 			Run("wait 30");
 			Assert.Equal(0f, skills.dropMoneyRate);
-			money = Player.money;
+			money = Param.money;
 			Run("tap Touch", "wait 1.6");
-			Assert.Equal(money, Player.money);
+			Assert.Equal(money, Param.money);
 			Assert.Equal(0f, sword.CoolDown.fillAmount);
 			Assert.Matches("^59:[0-5][0-9]$", Text(btn + "/Text"));
 
@@ -285,7 +283,7 @@ namespace Tests
 			Assert.Equal(600 - 600 * 9 / 100, skills.skillTime[0, 1]);
 			Assert.Equal(30 + 30 * 20 / 100, skills.skillTime[1, 0]);
 
-			Player.LvUpArtifact(0, 0f);
+			Param.LvUpArtifact(0, 0f);
 			Assert.Equal(600 - 600 * 11 / 100, skills.skillTime[0, 1]);
 			Run("wait 0.1", "call UICanvas/SkillBtns/SkillBtn1 SkillBtn1.doSkill", "call UICanvas/SkillBtns/SkillBtn2 SkillBtn2.doSkill", "wait 0.1");
 			Assert.Equal(534, Get<SkillBtn1>("UICanvas/SkillBtns/SkillBtn1").timeLeft);
@@ -362,11 +360,11 @@ namespace Tests
 			PlayerPrefs.SetInt("SAVE_VAL_LV", 100);
 			StartMain();
 			UpRateSkill up = Get<UpRateSkill>("PlayerParam");
-			Player.upTapRate = 20;
+			Param.upTapRate = 20;
 			up.valAtkUpRate = 50;
-			Player.upTapCriRate = 4;
+			Param.upTapCriRate = 4;
 			up.valCriUpRate = 5;
-			Player.upTapCriMag = 100;
+			Param.upTapCriMag = 100;
 			up.valCriDamUpRate = 50;
 			Run("wait 0.1");
 			Hero.UpRateForce = 30;
@@ -377,8 +375,8 @@ namespace Tests
 			Assert.Equal(Hero.atk + Hero.atk * 550 / 100, Hero.CalCriDam());
 
 			// Valkyrie's spear: per companion
-			Player.ainArtRate = 20;
-			Player.NowUnitWaku = 2;
+			Param.ainArtRate = 20;
+			Param.NowUnitWaku = 2;
 			Hero.UpRateForce = 0;
 			Hero.InitParam();
 			Assert.Equal(new BigInteger(6798 + 1359 + 3399), Hero.atk);

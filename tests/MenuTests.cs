@@ -298,9 +298,9 @@ namespace Tests
 					Assert.NotEqual("", Text("DebugMenu/StatusScroll/StatusContent/" + row + "/" + col));
 			Assert.Equal("1", Text("DebugMenu/StatusScroll/StatusContent/TapDamage/ResultVal"));
 
-			PlayerParam player = Get<PlayerParam>("PlayerParam");
+			PlayerParam player = Param;
 			Run("call DebugMenu DebugMenu.AddCoin", "call DebugMenu DebugMenu.AddGodPeace", "call DebugMenu DebugMenu.AddSpilit", "wait 0.1");
-			Assert.Equal(10000, Server.GetGold(PlayerPrefs.GetString(HttpManager.MEMBER_ID_KEY)));
+			Assert.Equal(10000, Server.GetGold(Member()));
 			Assert.Equal(10000, Get<GameParam>("PlayerParam").gold);
 			Assert.Equal(new BigInteger(1000000), player.godPeace);
 			Assert.Equal(new BigInteger(1000000), player.spilit);
@@ -321,7 +321,7 @@ namespace Tests
 			Assert.Equal("Loading", Application.loadedLevelName);
 			Assert.Equal(101, PlayerPrefs.GetInt("SAVE_STAGE"));
 			StartMain();
-			Assert.Equal(101, Get<PlayerParam>("PlayerParam").nowStage);
+			Assert.Equal(101, Param.nowStage);
 
 			Run(Bar + "DebugMenu", "call DebugMenu DebugMenu.AddStageM", "wait 0.1");
 			Assert.Equal("Main", Application.loadedLevelName);
@@ -337,10 +337,10 @@ namespace Tests
 			Run("call DebugMenu DebugMenu.GetEquip 3", "wait 0.1");
 			Assert.Equal("Loading", Application.loadedLevelName);
 			StartMain();
-			Assert.True(Get<PlayerParam>("PlayerParam").artifactLists.ContainsKey(3));
+			Assert.True(Param.artifactLists.ContainsKey(3));
 			Run(Bar + "DebugMenu", "call DebugMenu DebugMenu.DeleteEquip", "wait 0.1");
 			StartMain();
-			Assert.Empty(Get<PlayerParam>("PlayerParam").artifactLists);
+			Assert.Empty(Param.artifactLists);
 
 			// a stale copy of the master data is fetched again
 			PlayerPrefs.SetString(HttpManager.MASTER_DATA_KEY, "{}");

@@ -15,11 +15,6 @@ namespace Tests
 		const string Shop = "ScrollViewShop/Content/";
 		const string Coins = "ScrollViewShop/CoinContent/";
 
-		static string Member()
-		{
-			return PlayerPrefs.GetString(HttpManager.MEMBER_ID_KEY);
-		}
-
 		/// <summary>Loading until logged in, then the member's premium gold on the server; Main is next.</summary>
 		static void LoggedInWithGold(int gold)
 		{
@@ -126,12 +121,12 @@ namespace Tests
 			Run("call " + Shop + "ShopNodeMoney CheckShopNode.PushUse", "call InfoCanvas/BuyConf BuyConfMenu.PushButton false", "wait 2");
 			Assert.Null(Obj("InfoCanvas/BuyConf"));
 			Assert.Equal(100, Server.GetGold(Member()));
-			Assert.Equal(BigInteger.Zero, Get<PlayerParam>("PlayerParam").money);
+			Assert.Equal(BigInteger.Zero, Param.money);
 
 			// Yes asks the server first: gold spent elsewhere meanwhile gives nothing
 			Server.SetGold(Member(), 0);
 			Use("ShopNodeMoney");
-			Assert.Equal(BigInteger.Zero, Get<PlayerParam>("PlayerParam").money);
+			Assert.Equal(BigInteger.Zero, Param.money);
 			Assert.Equal(0, Get<GameParam>("PlayerParam").gold);
 			NoExceptions();
 		}
@@ -270,7 +265,7 @@ namespace Tests
 			LoggedInWithGold(0);
 			StartMain();
 			SurpriseBox box = Get<SurpriseBox>("PlayerParam");
-			MissionStatus mission = Get<MissionStatus>("PlayerParam");
+			MissionStatus mission = Mission;
 			box.timeLeft = 0.1f;
 			Run("wait 0.5");
 			Assert.NotNull(Obj("UICanvas/SurpriseChara"));
@@ -295,7 +290,7 @@ namespace Tests
 			Assert.Null(Obj("BigMenus/CmMenu/Yes"));
 			Run("wait 0.5");
 			Assert.NotNull(Obj("Canvas/InfoMenu"));
-			PlayerParam player = Get<PlayerParam>("PlayerParam");
+			PlayerParam player = Param;
 			BigInteger expected = player.money + Get<Boss>("Boss").CalcDropMoneyUsingType(4) * 2;
 			Run("call BigMenus/CmMenu CmMenu.PushReward", "wait 2");
 			Assert.Null(Obj("BigMenus/CmMenu"));

@@ -17,16 +17,6 @@ namespace Tests
 		const string Rein = "BigMenus/ReinMenu";
 		const string Missions = "ScrollMenuMain/MissionMenu/ScrollViewBig/Content";
 
-		static PlayerParam Player()
-		{
-			return Get<PlayerParam>("PlayerParam");
-		}
-
-		static MissionStatus Mission()
-		{
-			return Get<MissionStatus>("PlayerParam");
-		}
-
 		static void Open(string panel)
 		{
 			Run("call MenuCanvas/MenuBarPanel MenuBtn.OpneMenuWindow " + panel, "wait 0.5");
@@ -54,7 +44,7 @@ namespace Tests
 			Assert.Null(Obj("InfoCanvas/InfoMenu"));
 
 			// reaching the price enables the button and shows the equipment info, once
-			PlayerParam player = Player();
+			PlayerParam player = Param;
 			player.godPeace = 12137;
 			Run("wait 0.1");
 			Assert.True(Get<Button>(Weapon + "/MenuNodeArtGet/Button1").interactable);
@@ -71,7 +61,7 @@ namespace Tests
 			Assert.Equal("2", Text(Weapon + "/Artifact20/LvUpBtn/Text"));
 			Assert.Equal(5, player.upSpRate);
 			Assert.Equal(tapRate + 150, player.upTapRate);
-			Assert.Equal(1, Mission().getArt);
+			Assert.Equal(1, Mission.getArt);
 			Assert.Contains("\"20\":1", PlayerPrefs.GetString("SAVE_ARTIFACTS"));
 			// all owned: the get button hides
 			Assert.Null(Obj(Weapon + "/MenuNodeArtGet"));
@@ -85,7 +75,7 @@ namespace Tests
 			PlayerPrefs.SetString("SAVE_ARTIFACTS", "{\"0\":3,\"9\":9}");
 			PlayerPrefs.SetString("SAVE_GOD_PEACE", "1000");
 			StartMain();
-			PlayerParam player = Player();
+			PlayerParam player = Param;
 			// applied at start: recast of skill 0 -9%, companions' tap rate 90%, tap bonus 3*100 + 9*20
 			Assert.Equal(546, Get<Skills>("UICanvas/SkillBtns").skillTime[0, 1]);
 			Assert.Equal(90, player.ainArtRate);
@@ -113,7 +103,7 @@ namespace Tests
 
 			Restart();
 			StartMain();
-			player = Player();
+			player = Param;
 			Assert.Equal(new[] { 0, 9 }, player.artifactLists.Keys.OrderBy(k => k));
 			Assert.Equal(10, player.artifactLists[9]);
 			Assert.Equal(100, player.ainArtRate);
@@ -156,20 +146,20 @@ namespace Tests
 			Run("wait 3");
 			Assert.NotSame(before, Obj("PlayerParam"));
 			Assert.Null(Obj("FadeCanvas/FadeObject"));
-			PlayerParam player = Player();
+			PlayerParam player = Param;
 			Assert.Equal(new BigInteger(168), player.godPeace);
 			Assert.Equal(new BigInteger(18), player.spilit);
 			Assert.Equal(BigInteger.Zero, player.money);
 			Assert.Equal(1, player.nowStage);
 			Assert.Equal(0, player.nowWave);
 			Assert.Equal("1", Text("UICanvas/StageIcon/Text"));
-			Assert.Equal(1, Get<Unit>("UnitCanvas/valkiry").lv);
+			Assert.Equal(1, Hero.lv);
 			Assert.Equal(new[] { 1, 1, 1, 1, 1 }, Get<Skills>("UICanvas/SkillBtns").nowLv);
 			Assert.Empty(player.summonUnits);
 			Assert.Equal(0, Obj("Heros").transform.childCount);
-			Assert.Equal(1, Mission().reinNum);
-			Assert.Equal(168, Mission().getGodPeace);
-			Assert.Equal(18, Mission().getSpilit);
+			Assert.Equal(1, Mission.reinNum);
+			Assert.Equal(168, Mission.getGodPeace);
+			Assert.Equal(18, Mission.getSpilit);
 			NoExceptions();
 		}
 
@@ -181,7 +171,7 @@ namespace Tests
 			StartMain();
 			Assert.Null(Obj("MisMenuBtn/Info"));
 			Run("tap Touch");
-			MissionStatus mission = Mission();
+			MissionStatus mission = Mission;
 			Assert.Equal(100, mission.tapNum);
 			Assert.True(mission.reachMaxDamage > 0);
 			Assert.NotNull(Obj("MisMenuBtn/Info"));
@@ -215,8 +205,8 @@ namespace Tests
 
 			Restart();
 			StartMain();
-			Assert.Equal(100, Mission().tapNum);
-			Assert.Equal(1, Mission().missionReach[MissionDefine.MissionTap]);
+			Assert.Equal(100, Mission.tapNum);
+			Assert.Equal(1, Mission.missionReach[MissionDefine.MissionTap]);
 			NoExceptions();
 		}
 
@@ -256,15 +246,15 @@ namespace Tests
 			Assert.True(Printed("call refused: " + ReinBtn));
 			Assert.Null(Obj(Rein));
 
-			Get<Unit>("UnitCanvas/valkiry").lv = 1299;
+			Hero.lv = 1299;
 			Run("wait 0.1", "call " + ReinBtn + " CharacterBtn.OpenReinMenu", "wait 0.1");
 			// pieces 12 + 9801/1000 = 21; shards 12 + 0
 			Assert.Equal(new[] { "12", "9", "0", "21", "12", "0", "0", "12" }, ReinTexts());
 			Run("call " + Rein + " ReinMenu.PushButton 0");
 			Assert.Null(Obj(Rein));
-			Assert.Equal(1299, Get<Unit>("UnitCanvas/valkiry").lv);
-			Assert.Equal(99, Player().nowStage);
-			Assert.Equal(BigInteger.Zero, Player().godPeace);
+			Assert.Equal(1299, Hero.lv);
+			Assert.Equal(99, Param.nowStage);
+			Assert.Equal(BigInteger.Zero, Param.godPeace);
 
 			// rates truncate: 21 + 10% = 23, 12 + 15% = 13
 			ReinMenu rein = Obj("BigMenus").transform.Find("ReinMenu").GetComponent<ReinMenu>();
@@ -287,7 +277,7 @@ namespace Tests
 		{
 			NewGame();
 			StartMain();
-			MissionStatus m = Mission();
+			MissionStatus m = Mission;
 			// capped: one overshoot, then no more; at the cap it stays
 			m.tapNum = 9999999;
 			m.UpdateParam(MissionDefine.MissionTap, 5);
