@@ -1,5 +1,6 @@
-// The start: the game-server stand-in at the URL of the setting, the layout of the scenes and
-// prefabs, the scene "Loading", then stdin to the console.
+// The start: the game-server stand-in at the URL of the setting (its data and clock in the save
+// folder, the engine's simulated time its clock), the layout of the scenes and prefabs, the scene
+// "Loading", then stdin to the console.
 using System;
 using UnityEngine;
 
@@ -10,7 +11,7 @@ namespace Play
 		public static void Main(string[] args)
 		{
 			Console.OutputEncoding = System.Text.Encoding.UTF8;
-			GameServer.Server server = GameServer.Server.Start(Layout.HostUrl());
+			GameServer.Server server = GameServer.Server.Start(Layout.HostUrl(), Application.persistentDataPath, () => Time.realtimeSinceStartup);
 			Layout.Register();
 			Player.LoadScene("Loading");
 			Player.RunConsole(Console.In);

@@ -20,18 +20,15 @@ namespace Tests
 			get { return server; }
 		}
 
-		/// <summary>A new install: empty saves, a reset server, the scene "Loading".</summary>
+		/// <summary>A new install: empty saves, a new server, the scene "Loading".</summary>
 		public static void NewGame(bool network = true)
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-			if (server == null)
-			{
-				server = GameServer.Server.Start(Play.Layout.HostUrl());
-				Play.Layout.Register();
-			}
-			server.Reset();
+			if (server == null) Play.Layout.Register();
+			else server.Stop();
 			Player.Out = TextWriter.Null;
 			Player.Reset(dir);
+			StartServer();
 			if (!network)
 			{
 				Run("network off");
@@ -39,12 +36,19 @@ namespace Tests
 			Player.LoadScene("Loading");
 		}
 
-		/// <summary>The same install started again: objects go, the saves stay.</summary>
+		/// <summary>The start program run again on the same save folder: objects go, the saves and the server's data stay.</summary>
 		public static void Restart()
 		{
 			Run("quit");
+			server.Stop();
 			Player.Reset(Application.persistentDataPath);
+			StartServer();
 			Player.LoadScene("Loading");
+		}
+
+		static void StartServer()
+		{
+			server = GameServer.Server.Start(Play.Layout.HostUrl(), Application.persistentDataPath, () => Time.realtimeSinceStartup);
 		}
 
 		public static void Run(params string[] commands)

@@ -163,12 +163,14 @@ namespace Tests
 			Assert.Equal(hp - dam, boss.nowHp);
 			Assert.Equal("09:59", Text("UICanvas/SkillBtns/SkillBtn1/Text"));
 
+			float passed = Time.realtimeSinceStartup - used;
 			Restart();
 			StartMain();
-			// the server's clock is real time: the simulated seconds before the use come on top
-			Assert.InRange(Get<SkillBtn1>("UICanvas/SkillBtns/SkillBtn1").timeLeft, 540, 600 + (int)used + 1);
+			// the recast less the time that passed, never more
+			int left = Get<SkillBtn1>("UICanvas/SkillBtns/SkillBtn1").timeLeft;
+			Assert.InRange(left, 600 - (int)(passed + Time.realtimeSinceStartup) - 1, 600 - (int)passed);
 			Assert.False(Interactable("UICanvas/SkillBtns/SkillBtn1"));
-			Assert.Matches("^(09|10):[0-5][0-9]$", Text("UICanvas/SkillBtns/SkillBtn1/Text"));
+			Assert.Equal(string.Format("{0:00}:{1:00}", left / 60, left % 60), Text("UICanvas/SkillBtns/SkillBtn1/Text"));
 			NoExceptions();
 		}
 
@@ -265,9 +267,10 @@ namespace Tests
 			Assert.Equal(0f, sword.CoolDown.fillAmount);
 			Assert.Matches("^59:[0-5][0-9]$", Text(btn + "/Text"));
 
+			float passed = Time.realtimeSinceStartup - used;
 			Restart();
 			StartMain();
-			Assert.InRange(Get<SkillBtn5>(btn).timeLeft, 3540, 3600 + (int)used + 1);
+			Assert.InRange(Get<SkillBtn5>(btn).timeLeft, 3600 - (int)(passed + Time.realtimeSinceStartup) - 1, 3600 - (int)passed);
 			Assert.False(Interactable(btn));
 			NoExceptions();
 		}

@@ -309,6 +309,14 @@ namespace Tests
 			Run("call DebugMenu DebugMenu.Money0");
 			Assert.Equal(BigInteger.Zero, player.money);
 			Assert.Equal("0", PlayerPrefs.GetString("SAVE_MONEY"));
+
+			// the server keeps the member and the gold over a restart of the start program
+			string member = Member();
+			Restart();
+			StartMain();
+			Assert.Equal(member, Member());
+			Run(Bar + "ScrollViewShop", "wait 0.5");
+			Assert.Equal("10000", Text("ScrollViewShop/HaveGold/Text"));
 			NoExceptions();
 		}
 

@@ -1,10 +1,10 @@
 // Stand-in for the game's server (not the real one): an HttpListener on the loopback that answers
 // what HttpManager, CheckShopNode, CheckSummonNode and PurchaseController ask for, from state kept
-// in memory per member. Every answer carries X-HTTP-STATUS with its status line
-// (PurchaseController reads it). Paths:
+// per member in server.json in the save folder (written on every change, read on start). Every
+// answer carries X-HTTP-STATUS with its status line (PurchaseController reads it). Paths:
 //   POST /member/login      [member_id]                    -> {"member_id"}  (a new id when none is given; an id the
-//                                                             server does not know, e.g. after a restart, is registered again)
-//   GET  /time/timestamp                                   -> [unix time]
+//                                                             server does not know is registered again)
+//   GET  /time/timestamp                                   -> [unix time of the game's clock]
 //   GET  /version/check     app_version                    -> {"app_version", "data_version", "force_update" 0|1}
 //   GET  /master/data                                      -> data/master.json as it is
 //   GET  /gold/get_gold     member_id                      -> {"t_member_id", "gold", "created", "modified"}
@@ -40,8 +40,6 @@ namespace GameServer
 
 	public class Server
 	{
-		static readonly Dictionary<string, Server> running = new Dictionary<string, Server>();
-
 		class Member
 		{
 			public string Id;
@@ -51,6 +49,16 @@ namespace GameServer
 			public int Start;
 			public int Stage;
 			public int Rein;
+		}
+
+		// server.json
+		class State
+		{
+			public Dictionary<string, Member> Members;
+			public HashSet<string> PaidTransactions;
+			public List<SharePost> Shares;
+			public int LastMemberId;
+			public long Clock;
 		}
 
 		// 課金アイテム (PurchaseController の Gold クラスの形)
@@ -68,7 +76,7 @@ namespace GameServer
 			"/gold/get_gold", "/gold/update", "/payment/android", "/ranking/start", "/ranking/stage", "/ranking/rein", "/sns/share",
 		};
 
-		static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+		static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping, IncludeFields = true };
 
 		readonly object gate = new object();
 		readonly HttpListener listener;
@@ -76,6 +84,9 @@ namespace GameServer
 		readonly string masterJson;
 		readonly string masterAppVersion;
 		readonly string dataVersion;
+		readonly string statePath;
+		readonly Func<double> elapsed;
+		readonly long clockStart;
 
 		Dictionary<string, Member> members;
 		HashSet<string> paidTransactions;
@@ -93,30 +104,34 @@ namespace GameServer
 			set { lock (gate) requiredAppVersion = value; }
 		}
 
-		/// <summary>Starts a server on baseUrl (e.g. "http://localhost:50080"); a server already running there is returned as it is.</summary>
-		public static Server Start(string baseUrl)
+		/// <summary>Starts a server on baseUrl (e.g. "http://localhost:50080") with the data kept in dataDir.
+		/// elapsed gives the seconds of the game's clock since this start: the server's time is that on top
+		/// of the time reached at the end of the last run in dataDir, and never behind the real clock.</summary>
+		public static Server Start(string baseUrl, string dataDir, Func<double> elapsed)
 		{
 			string url = baseUrl.Trim();
 			if (!url.EndsWith("/")) url += "/";
-			lock (running)
-			{
-				if (running.TryGetValue(url, out Server existing)) return existing;
-				Server server = new Server(url);
-				running.Add(url, server);
-				return server;
-			}
+			return new Server(url, Path.Combine(dataDir, "server.json"), elapsed);
 		}
 
-		Server(string url)
+		Server(string url, string statePath, Func<double> elapsed)
 		{
 			BaseUrl = url;
+			this.statePath = statePath;
+			this.elapsed = elapsed;
 			masterJson = File.ReadAllText(FindMaster());
 			using (JsonDocument doc = JsonDocument.Parse(masterJson))
 			{
 				masterAppVersion = doc.RootElement.GetProperty("app_version").GetString();
 				dataVersion = doc.RootElement.GetProperty("data_version").GetString();
 			}
-			Reset();
+			requiredAppVersion = masterAppVersion;
+			State state = File.Exists(statePath) ? JsonSerializer.Deserialize<State>(File.ReadAllText(statePath), jsonOptions) : new State();
+			members = state.Members ?? new Dictionary<string, Member>();
+			paidTransactions = state.PaidTransactions ?? new HashSet<string>();
+			shares = state.Shares ?? new List<SharePost>();
+			lastMemberId = state.LastMemberId;
+			clockStart = Math.Max(DateTimeOffset.UtcNow.ToUnixTimeSeconds(), state.Clock);
 			listener = new HttpListener();
 			listener.Prefixes.Add(url);
 			listener.Start();
@@ -136,28 +151,23 @@ namespace GameServer
 			throw new FileNotFoundException("data/master.json not found beside the GameServer assembly");
 		}
 
-		/// <summary>Stops listening.</summary>
+		/// <summary>Stops listening and keeps the time reached.</summary>
 		public void Stop()
 		{
-			lock (running)
-			{
-				running.Remove(BaseUrl);
-			}
 			try { listener.Stop(); listener.Close(); } catch (ObjectDisposedException) { }
 			thread.Join(2000);
+			lock (gate) Save();
 		}
 
-		/// <summary>Forgets every member, payment and post, and requires the master's app version again.</summary>
-		public void Reset()
+		long Now()
 		{
-			lock (gate)
-			{
-				members = new Dictionary<string, Member>();
-				paidTransactions = new HashSet<string>();
-				shares = new List<SharePost>();
-				lastMemberId = 0;
-				requiredAppVersion = masterAppVersion;
-			}
+			return clockStart + (long)elapsed();
+		}
+
+		void Save()
+		{
+			State state = new State { Members = members, PaidTransactions = paidTransactions, Shares = shares, LastMemberId = lastMemberId, Clock = Now() };
+			File.WriteAllText(statePath, JsonSerializer.Serialize(state, jsonOptions));
 		}
 
 		/// <summary>A member's premium gold (0 for an unknown member).</summary>
@@ -174,6 +184,7 @@ namespace GameServer
 				Member m = GetOrAddMember(memberId);
 				m.Gold = gold;
 				m.Modified = DateTime.UtcNow;
+				Save();
 			}
 		}
 
@@ -199,6 +210,8 @@ namespace GameServer
 				try
 				{
 					Handle(ctx);
+					// what a POST changed is kept
+					if (ctx.Request.HttpMethod == "POST") lock (gate) Save();
 				}
 				catch (Exception e)
 				{
@@ -222,7 +235,7 @@ namespace GameServer
 					Login(res, data);
 					return;
 				case "/time/timestamp":
-					Send(res, 200, new long[] { DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+					Send(res, 200, new long[] { Now() });
 					return;
 				case "/version/check":
 					CheckVersion(res, data);
