@@ -80,8 +80,9 @@ namespace Play
 			At(weapon, "MenuNodeArtGet/Button1", typeof(Button));
 			At(weapon, "MenuNodeArtGet/Button1/NeedPeace", typeof(Text));
 			GameObject shop = Off(Obj(scroll, "ScrollViewShop"));
-			Obj(shop, "Content", typeof(ScrollViewShop));
-			Obj(Off(Obj(shop, "CoinContent", typeof(PurchaseController))), "MenuNodeBackShop");
+			ScrollViewShop items = Obj(shop, "Content", typeof(ScrollViewShop)).GetComponent<ScrollViewShop>();
+			// the coin list's back button, with the listener the editor sets
+			Obj(Off(Obj(shop, "CoinContent", typeof(PurchaseController))), "MenuNodeBackShop", typeof(Button)).GetComponent<Button>().onClick.AddListener(items.OpenShopMenu);
 			Obj(Obj(shop, "HaveGold", typeof(HaveGold)), "Text", typeof(Text));
 			// The tabs of the settings (SettingMenu.ChangeMenu): 0 the settings, 1 the help
 			GameObject setting = Off(Obj(scroll, "SettingMenu", typeof(SettingMenu)));

@@ -147,6 +147,11 @@ namespace Tests
 			Assert.False(Printed("Start Payment"));
 			Assert.Equal(0, Server.GetGold(Member()));
 			Assert.Equal("0", Text("ScrollViewShop/HaveGold/Text"));
+
+			// back to the items
+			Run("click " + Coins + "MenuNodeBackShop");
+			Assert.NotNull(Obj("ScrollViewShop/Content"));
+			Assert.Null(Obj("ScrollViewShop/CoinContent"));
 			NoExceptions();
 		}
 
