@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Collections;
 using GameDefines;
 
 /// <summary>
@@ -25,12 +26,13 @@ public class ShareConf : MonoBehaviour {
 			img.texture = Resources.Load<Texture2D>(SocialManager.Instance.GetOtherImgPath("rein"));
 		}
 
-		// 転生はSocialManager.ForceTweetと同じ文.
+		// 転生はSocialManager.ForceTweetと同じ文 (次の転生の回数). 初めての転生は済んだ回数.
 		// 起動時(MissionStatus)にも開くので、UsuallyFindを通さずに取る.
 		GameObject playerObj = GameObject.Find("PlayerParam");
 		msg = string.Empty;
 		if (!SnsShareType.SNS_TYPE_MAIN.Equals(type)) {
-			msg = (playerObj.GetComponent<MissionStatus>().reinNum + 1) + "回目の転生！\n";
+			int reinNum = playerObj.GetComponent<MissionStatus>().reinNum;
+			msg = (SnsShareType.SNS_TYPE_REBORN_F.Equals(type) ? reinNum : reinNum + 1) + "回目の転生！\n";
 		}
 		msg += "ステージ：" + playerObj.GetComponent<PlayerParam>().nowStage.ToString() + "\n";
 		msg += "秒間ダメージ：" + SingletonMonoBehaviour<DigitManager>.Instance.ConDigitText(GameObject.Find("Dps").GetComponent<CalcDps>().totalDps) + "\n";
@@ -44,15 +46,21 @@ public class ShareConf : MonoBehaviour {
 		if (SnsShareType.SNS_TYPE_MAIN.Equals(shareType)) {
 			// スクショは保存済み.
 			SingletonMonoBehaviour<HttpManager>.Instance.SnsShare(msg, shareType, SocialManager.Instance.GetScreenShotPath());
+		} else if (SnsShareType.SNS_TYPE_REBORN_F.Equals(shareType)) {
+			// 表示した文と女神ちゃん (メニューは閉じるのでSocialManagerで動かす).
+			SocialManager.Instance.StartCoroutine(ShareRein(msg, shareType));
+			PlayerPrefs.SetInt(NameDefines.SNS_REIN_F_FIN, 1);
 		} else {
 			// 転生の文と絵はSocialManagerが作る.
 			SocialManager.Instance.ForceTweet(SnsShareType.SNS_TYPE_REBORN);
-			if (SnsShareType.SNS_TYPE_REBORN_F.Equals(shareType)) {
-				PlayerPrefs.SetInt(NameDefines.SNS_REIN_F_FIN, 1);
-			}
 		}
 
 		CloseMenu();
+	}
+
+	static IEnumerator ShareRein(string text, int type) {
+		yield return SocialManager.Instance.StartCoroutine(SocialManager.Instance.MovePict(SocialManager.Instance.GetOtherImgPath("rein")));
+		SingletonMonoBehaviour<HttpManager>.Instance.SnsShare(text, type, SocialManager.Instance.GetScreenShotPath());
 	}
 
 	// 閉じる.

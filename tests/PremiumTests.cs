@@ -361,9 +361,13 @@ namespace Tests
 			PlayerPrefs.SetString("SAVE_MISSION", "{\"reinNum\":1}");
 			PlayerPrefs.SetInt(NameDefines.REIN_F_MENU, 1);
 			StartMain();
-			Assert.NotNull(Obj("InfoCanvas/ShareConf"));
+			string shown = Text("InfoCanvas/ShareConf/Text");
+			Assert.StartsWith("1回目の転生！\n", shown);
 			Run("call InfoCanvas/ShareConf ShareConf.PushShare", "wait 1");
-			Assert.Equal(GameDefines.SnsShareType.SNS_TYPE_REBORN, Assert.Single(Server.Shares).Type);
+			GameServer.SharePost post = Assert.Single(Server.Shares);
+			Assert.Equal(GameDefines.SnsShareType.SNS_TYPE_REBORN_F, post.Type);
+			Assert.Equal(shown, post.Message);
+			Assert.NotNull(post.Image);
 
 			Restart();
 			PlayerPrefs.SetInt(NameDefines.REIN_F_MENU, 1);
