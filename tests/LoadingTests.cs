@@ -1,4 +1,5 @@
 // Scene "Loading": login, version check, master data, the bar, the buttons, the back key.
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -83,9 +84,12 @@ namespace Tests
 		public void ContactOpensAMailWithTheMemberId()
 		{
 			NewGame();
+			// a member before this one: this install gets 4821, which the rest of the mail does not hold
+			Server.SetGold("4820", 0);
 			Run("wait 5", "call LoadingCanvas GameStart.PushContact");
-			Assert.True(Printed("OpenURL: mailto:"));
-			Assert.Contains(PlayerPrefs.GetString(HttpManager.MEMBER_ID_KEY), Player.Output[Player.Output.Count - 1]);
+			Assert.Equal("4821", PlayerPrefs.GetString(HttpManager.MEMBER_ID_KEY));
+			Assert.StartsWith("OpenURL: mailto:", Player.Output[Player.Output.Count - 1]);
+			Assert.Contains("&body=" + Uri.EscapeDataString("会員ID : 4821\n"), Player.Output[Player.Output.Count - 1]);
 		}
 
 		[Fact]

@@ -42,6 +42,10 @@ namespace Tests
 			Assert.Equal("12137", Text(Weapon + "/MenuNodeArtGet/Button1/NeedPeace"));
 			Assert.False(Get<Button>(Weapon + "/MenuNodeArtGet/Button1").interactable);
 			Assert.Null(Obj("InfoCanvas/InfoMenu"));
+			Run("call " + Weapon + "/MenuNodeArtGet/Button1 ScrollViewWeapon.GetNewArtifact", "wait 0.5");
+			Assert.True(Printed("call refused"));
+			Assert.Equal(new BigInteger(12136), Param.godPeace);
+			Assert.False(Param.artifactLists.ContainsKey(20));
 
 			// reaching the price enables the button and shows the equipment info, once
 			PlayerParam player = Param;
@@ -52,7 +56,7 @@ namespace Tests
 			Assert.True(PlayerPrefs.HasKey(NameDefines.WEAPON_INFO));
 
 			int tapRate = player.upTapRate;
-			Run("call " + Weapon + " ScrollViewWeapon.GetNewArtifact", "wait 0.5");
+			Run("call " + Weapon + "/MenuNodeArtGet/Button1 ScrollViewWeapon.GetNewArtifact", "wait 0.5");
 			Assert.Equal(BigInteger.Zero, player.godPeace);
 			Assert.Equal(1, player.artifactLists[20]);
 			Assert.Equal("光のオーブ", Text(Weapon + "/Artifact20/Name"));
