@@ -51,12 +51,12 @@ namespace GameServer
 			public int Rein;
 		}
 
-		// server.json
+		// what the server keeps (server.json)
 		class State
 		{
-			public Dictionary<string, Member> Members;
-			public HashSet<string> PaidTransactions;
-			public List<SharePost> Shares;
+			public Dictionary<string, Member> Members = new Dictionary<string, Member>();
+			public HashSet<string> PaidTransactions = new HashSet<string>();
+			public List<SharePost> Shares = new List<SharePost>();
 			public int LastMemberId;
 			public long Clock;
 		}
@@ -88,10 +88,7 @@ namespace GameServer
 		readonly Func<double> elapsed;
 		readonly long clockStart;
 
-		Dictionary<string, Member> members;
-		HashSet<string> paidTransactions;
-		List<SharePost> shares;
-		int lastMemberId;
+		readonly State state;
 		string requiredAppVersion;
 
 		/// <summary>The URL the server listens on, ending with "/".</summary>
@@ -126,11 +123,7 @@ namespace GameServer
 				dataVersion = doc.RootElement.GetProperty("data_version").GetString();
 			}
 			requiredAppVersion = masterAppVersion;
-			State state = File.Exists(statePath) ? JsonSerializer.Deserialize<State>(File.ReadAllText(statePath), jsonOptions) : new State();
-			members = state.Members ?? new Dictionary<string, Member>();
-			paidTransactions = state.PaidTransactions ?? new HashSet<string>();
-			shares = state.Shares ?? new List<SharePost>();
-			lastMemberId = state.LastMemberId;
+			state = File.Exists(statePath) ? JsonSerializer.Deserialize<State>(File.ReadAllText(statePath), jsonOptions) : new State();
 			clockStart = Math.Max(DateTimeOffset.UtcNow.ToUnixTimeSeconds(), state.Clock);
 			listener = new HttpListener();
 			listener.Prefixes.Add(url);
@@ -166,14 +159,14 @@ namespace GameServer
 
 		void Save()
 		{
-			State state = new State { Members = members, PaidTransactions = paidTransactions, Shares = shares, LastMemberId = lastMemberId, Clock = Now() };
+			state.Clock = Now();
 			File.WriteAllText(statePath, JsonSerializer.Serialize(state, jsonOptions));
 		}
 
 		/// <summary>A member's premium gold (0 for an unknown member).</summary>
 		public int GetGold(string memberId)
 		{
-			lock (gate) return members.TryGetValue(memberId ?? "", out Member m) ? m.Gold : 0;
+			lock (gate) return state.Members.TryGetValue(memberId ?? "", out Member m) ? m.Gold : 0;
 		}
 
 		/// <summary>Sets a member's premium gold, registering the member if needed.</summary>
@@ -191,7 +184,7 @@ namespace GameServer
 		/// <summary>The SNS posts received so far, oldest first.</summary>
 		public List<SharePost> Shares
 		{
-			get { lock (gate) return new List<SharePost>(shares); }
+			get { lock (gate) return new List<SharePost>(state.Shares); }
 		}
 
 		void Loop()
@@ -262,7 +255,7 @@ namespace GameServer
 			{
 				Member member = null;
 				string memberId = data.Get("member_id");
-				if (memberId != null) members.TryGetValue(memberId, out member);
+				if (memberId != null) state.Members.TryGetValue(memberId, out member);
 				if (member == null)
 				{
 					Send(res, 403, new Dictionary<string, object> { { "error", "unknown member" } });
@@ -307,8 +300,8 @@ namespace GameServer
 				string id = data.Get("member_id");
 				if (string.IsNullOrEmpty(id))
 				{
-					do { lastMemberId++; } while (members.ContainsKey(lastMemberId.ToString()));
-					id = lastMemberId.ToString();
+					do { state.LastMemberId++; } while (state.Members.ContainsKey(state.LastMemberId.ToString()));
+					id = state.LastMemberId.ToString();
 				}
 				GetOrAddMember(id);
 				Send(res, 200, new Dictionary<string, object> { { "member_id", id } });
@@ -317,11 +310,11 @@ namespace GameServer
 
 		Member GetOrAddMember(string id)
 		{
-			if (!members.TryGetValue(id, out Member m))
+			if (!state.Members.TryGetValue(id, out Member m))
 			{
 				m = new Member { Id = id, Created = DateTime.UtcNow, Modified = DateTime.UtcNow };
-				members.Add(id, m);
-				if (int.TryParse(id, out int n) && n > lastMemberId) lastMemberId = n;
+				state.Members.Add(id, m);
+				if (int.TryParse(id, out int n) && n > state.LastMemberId) state.LastMemberId = n;
 			}
 			return m;
 		}
@@ -377,12 +370,12 @@ namespace GameServer
 				Send(res, 403, new Dictionary<string, object> { { "error", "invalid purchase" } });
 				return;
 			}
-			if (paidTransactions.Contains(transactionId))
+			if (state.PaidTransactions.Contains(transactionId))
 			{
 				Send(res, 409, new Dictionary<string, object> { { "error", "already paid" } });
 				return;
 			}
-			paidTransactions.Add(transactionId);
+			state.PaidTransactions.Add(transactionId);
 			member.Gold += int.Parse(product["num"]);
 			member.Modified = DateTime.UtcNow;
 			Send(res, 200, GoldOf(member));
@@ -421,8 +414,8 @@ namespace GameServer
 				post.FileName = file.FileName;
 				post.Image = file.Data;
 			}
-			shares.Add(post);
-			Send(res, 200, new Dictionary<string, object> { { "share_id", shares.Count } });
+			state.Shares.Add(post);
+			Send(res, 200, new Dictionary<string, object> { { "share_id", state.Shares.Count } });
 		}
 
 		static string Str(JsonElement obj, string name)
