@@ -11,11 +11,17 @@ namespace Play
 		public static void Main(string[] args)
 		{
 			Console.OutputEncoding = System.Text.Encoding.UTF8;
-			GameServer.Server server = GameServer.Server.Start(Layout.HostUrl(), Application.persistentDataPath, () => Time.realtimeSinceStartup);
+			GameServer.Server server = StartServer();
 			Layout.Register();
 			Player.LoadScene("Loading");
 			Player.RunConsole(Console.In);
 			server.Stop();
+		}
+
+		/// <summary>The game-server stand-in at the URL of the setting, its data in the save folder, the engine's simulated time its clock.</summary>
+		public static GameServer.Server StartServer()
+		{
+			return GameServer.Server.Start(Layout.HostUrl(), Application.persistentDataPath, () => Time.realtimeSinceStartup);
 		}
 	}
 }

@@ -48,7 +48,7 @@ namespace Tests
 
 		static void StartServer()
 		{
-			server = GameServer.Server.Start(Play.Layout.HostUrl(), Application.persistentDataPath, () => Time.realtimeSinceStartup);
+			server = Play.Program.StartServer();
 		}
 
 		public static void Run(params string[] commands)
