@@ -31,6 +31,7 @@ namespace Play
 				GameObject root = Obj(null, "MenuNodeAin", typeof(CheckAinNode));
 				Obj(root, "ThumNail", typeof(Image), typeof(DispCharaMenu));
 				Obj(Obj(root, "Button1", typeof(Button)), "Text", typeof(Text));
+				At(root, "Button1/Msg", typeof(Text));
 				LvUpButton(root, "Button2", typeof(Button), typeof(CharacterBtn));
 				LvUpButton(root, "Button3", typeof(Button), typeof(CharacterBtn));
 				Obj(root, "Param1", typeof(Text));

@@ -363,6 +363,8 @@ public class Boss : Token
 		bool isBoss = false;
 		if (nowHp <= 0)
 		{
+			// 倒したボスの種類 (下で次の敵の種類に変わる)
+			int killType = bossType;
 			/* 撃破時の金額にどれだけスキル補正をかけるか */
 			StartCoroutine(GetMoney(dropMoney));
 			if (dropSpilit > 0)
@@ -440,7 +442,7 @@ public class Boss : Token
 				temp1.Play();
 			}
 			// データ保存
-			if (bossType == 3 || bossType == 2 || saveCnt == 3)
+			if (killType == 3 || killType == 2 || saveCnt == 3)
 			{
 				Usually.Mission.SaveMissionData();
 				saveCnt = 0;

@@ -28,10 +28,8 @@ public class BossBtn : MonoBehaviour {
 	void InitParam() {
 		// ゲーム開始時は見つからないので戦闘開始直後見つかったら
 		if (TimerScript == null) {
-			// TimerScript doubles as the "already initialised" flag, so these lookups happen once;
-			// the Boss object can only be found after battle has started.
+			// TimerScript doubles as the "already initialised" flag, so these lookups happen once.
 			TimerScript = transform.parent.FindChild("Timer").GetComponent<Timer>();
-			Boss = GameObject.Find ("Boss").GetComponent<Boss>();
 			Usually = GameObject.Find ("PlayerParam").GetComponent<UsuallyFind>();
 			SpBossBtn = transform.parent.FindChild ("SpBossBtn").GetComponent<SpBossBtn>();
 			
@@ -40,6 +38,10 @@ public class BossBtn : MonoBehaviour {
 			animator = GetComponent<Animator>();
 			// The button starts in its rematch ("Retry") state.
 			animator.SetTrigger("Retry");
+		}
+		// The Boss object can only be found after battle has started, so it is looked up until found.
+		if (Boss == null && GameObject.Find ("Boss") != null) {
+			Boss = GameObject.Find ("Boss").GetComponent<Boss>();
 		}
 		
 		// 5ウェーブ突破後のみ表示

@@ -298,10 +298,10 @@ public class CharaMenu : Token
         if( HeroParam.evolv < 5 )
         {
             this.Usually.ObjSetActive( this.evoBtn, true );
-            // The label text doubles as a change marker: the button state, the info mark and the
-            // one-time notice are refreshed only when needKakera differs from the shown text, so
-            // Update does not redo this work every frame.
-            if( this.EvoBtnText.text != HeroParam.needKakera.ToString() )
+            // The label text and the button state are change markers: the button state, the info
+            // mark and the one-time notice are refreshed only when needKakera differs from the
+            // shown text or CheckCanEvo from the button, so Update does not redo this work every frame.
+            if( this.EvoBtnText.text != HeroParam.needKakera.ToString() || this.evoBtn.GetComponent<Button>().interactable != this.HeroParam.CheckCanEvo() )
             {
                 this.evoBtn.transform.FindChild( "Text" ).GetComponent<Text>().text = HeroParam.needKakera.ToString();
                 if( this.HeroParam.CheckCanEvo() )
@@ -321,8 +321,6 @@ public class CharaMenu : Token
                     this.evoBtn.GetComponent<Button>().interactable = false;
                     this.Usually.ObjSetActive( this.InfoMark, false );
                 }
-                // This must be written after the state is set; if it were set earlier, a later
-                // change in CheckCanEvo alone would not be picked up until needKakera changes.
                 this.EvoBtnText.text = HeroParam.needKakera.ToString();
             }
         }

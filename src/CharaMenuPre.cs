@@ -292,14 +292,6 @@ public class CharaMenuPre : Token {
                 Usually.ObjSetActive(calcTypes[1], true);
                 calcTypes[1].transform.FindChild("CharaIcon").FindChild("Image").GetComponent<Image>().sprite = Resources.Load<Sprite>("Image/Icon/TypeIcon/" + skillData[MasterData.ESkillTarget1]);
                 calcTypes[1].transform.FindChild("Text").GetComponent<Text>().text = "の銀貨消費コスト<color=red><size=18>" + skillVal + "</size></color>%DOWN";
-                // The cost-down value is added to sumRate only when the skill is learned and the
-                // target is in the player's summoned units.
-                if (skillLevel <= evoLv) {
-                    //条件：このユニットを召喚する
-                    if (Usually.Player.summonUnits.IndexOf(skillData[MasterData.ESkillTarget1]) >= 0) {
-                        sumRate += skillVal;
-                    }
-                }
                 break;
             case (int)GameDefines.EvoSkillType.SCHATZ_COST_DOWN:
             case (int)GameDefines.EvoSkillType.STONE_COST_DOWN:

@@ -52,7 +52,7 @@ public class CheckAinNode : MonoBehaviour {
 		LvUpTxt3 = Btn3.transform.FindChild ("Text").GetComponent<Text>();
 		disp_lv = transform.FindChild ("Param1").GetComponent<Text> ();			//レベル
 		disp_atk = transform.FindChild ("Param2").transform.FindChild("Text").GetComponent<Text>();			//攻撃力
-		msg1 = transform.FindChild ("Button2/Msg").GetComponent<Text>();			//ボタン上のメッセージ
+		msg1 = transform.FindChild ("Button1/Msg").GetComponent<Text>();			//ボタン上のメッセージ
 		msg2 = Btn2.transform.FindChild ("Msg").GetComponent<Text>();
 		msg3 = Btn3.transform.FindChild ("Msg").GetComponent<Text>();
 		nameF = transform.FindChild ("Name").GetComponent<Text>();				//名前
@@ -275,7 +275,7 @@ public class CheckAinNode : MonoBehaviour {
 			yield break;
 		}
 		yield return new WaitForSeconds (1f);
-		if (btnTapNum - 1 > 0) {
+		if (btnTapNum > 0) {
 			btnTapNum--;
 		}
 	}

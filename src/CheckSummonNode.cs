@@ -83,11 +83,11 @@ public class CheckSummonNode : MonoBehaviour {
         // that has been saved.
         transform.FindChild("ThumNail").GetComponent<Image>().sprite = Resources.Load<Sprite>("Image/Unit/" + Game.unitImg[id][this.evoLv]);
 
-        // Level 0 hides the level badge. When the level rises later the badge stays hidden,
-        // because nothing reactivates it.
+        // Level 0 hides the level badge; a higher level shows it again.
         if(this.evoLv == 0) {
             transform.FindChild("DispLv").gameObject.SetActive(false);
         } else {
+            transform.FindChild("DispLv").gameObject.SetActive(true);
             this.LvTxt.text = this.evoLv.ToString();
         }
 

@@ -57,8 +57,6 @@ public class CheckValSkillNode5 : MonoBehaviour
 		this.lvText.text = this.Skills.nowLv[this.num].ToString();
 		this.skillName.text = this.SkillBtn.skillName;
 		this.SkillBtn.calcEffect(this.Skills.nowLv[this.num]);
-		// This text has a line break after the first phrase; the text rebuilt on level-up has
-		// none, so the layout changes after the first upgrade.
 		StringBuilder stringBuilder = new StringBuilder("タップでモンスター討伐時の\n<color=red>");
 		stringBuilder.Append(this.SkillBtn.nowRate.ToString());
 		stringBuilder.Append("</color>%の銀貨獲得");
@@ -125,7 +123,7 @@ public class CheckValSkillNode5 : MonoBehaviour
 			this.needMoney = this.Usually.Formula.GetValSkillMoneyBig(this.Skills.nowLv[this.num], this.getMoney, this.num);
 			this.CheckMoney();
 			this.lvText.text = this.Skills.nowLv[this.num].ToString();
-			StringBuilder stringBuilder = new StringBuilder("タップでモンスター討伐時の<color=red>");
+			StringBuilder stringBuilder = new StringBuilder("タップでモンスター討伐時の\n<color=red>");
 			stringBuilder.Append(this.SkillBtn.nowRate.ToString());
 			stringBuilder.Append("</color>%の銀貨獲得");
 			this.skillText.text = stringBuilder.ToString();

@@ -13,7 +13,7 @@ public class DeleteMe : MonoBehaviour {
 			Ray CameraRay = Camera.main.ScreenPointToRay (Input.mousePosition);
 			RaycastHit hit = new RaycastHit ();
 			if (Physics.Raycast (CameraRay, out hit)) {
-				if (hit.collider.gameObject.name != this.name) {
+				if (hit.collider.gameObject != this.gameObject) {
 					if(t.phase == TouchPhase.Began){
 						Destroy(this.gameObject);
 					}

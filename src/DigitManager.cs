@@ -367,8 +367,8 @@ public class DigitManager : SingletonMonoBehaviour<DigitManager>
 
     public string ConDigitText(BigInteger val)
     {
-        // Negative values keep their "-" sign in this string, so the sign counts toward the length
-        // used for the unit choice below.
+        // A negative value is its magnitude with the sign in front, so the sign takes no digit place.
+        if (val < 0) { return "-" + ConDigitText(-val); }
         string VisualtextNum = val.ToString();
 
         int digit = 3;//標準設定は３刻みで単位表示

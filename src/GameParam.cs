@@ -161,8 +161,8 @@ public class GameParam : Token {
 	// サスペンド時間計算
 	public void CalcSuspendTime()
 	{
-		// サスペンド時間チェック
-		int start = PlayerPrefs.GetInt(NameDefines.SUSPEND_TIME);
+		// サスペンド時間チェック (記録がなければ経過なし)
+		int start = PlayerPrefs.GetInt(NameDefines.SUSPEND_TIME, PlayerPrefs.GetInt(NameDefines.AWAKE_TIME) + (int)Time.realtimeSinceStartup);
 		// Same time base as the stored suspend time. For example, stored 1000 and now 1600 give
 		// cal = 600 seconds.
 		int end   = (PlayerPrefs.GetInt(NameDefines.AWAKE_TIME) + (int)Time.realtimeSinceStartup);
@@ -218,10 +218,13 @@ public class GameParam : Token {
 					getMon += getMon * PlayerParam.upRateSusMoney / 100;
 				}
 
-				// A zero result (for example, a very large boss HP) leaves no VAL key.
-				// SUSPEND_TIME and SUSPEND_DPS also stay in place, so the next resume
-				// recalculates.
-				if (getMon <= 0) { return; }
+				// A zero result (for example, a very large boss HP) leaves no VAL key, and the
+				// suspend is cleared so that its time is not counted again at the next resume.
+				if (getMon <= 0) {
+					PlayerPrefs.DeleteKey(NameDefines.SUSPEND_TIME);
+					PlayerPrefs.DeleteKey(NameDefines.SUSPEND_DPS);
+					return;
+				}
 
 				// メッセージを貯めることができなくても取得はできるようにここに移動する
 				// サスペンド取得が初めてなのかどうかをインフォメニューで設定

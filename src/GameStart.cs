@@ -203,7 +203,10 @@ public class GameStart : Token
 	#region reMDdata
     public void ReMDdata 	(){
         PlayerPrefs.DeleteKey ("DATA_VERSION_KEY");
-		Destroy (GameObject.Find ("LoadingCanvas/StartBtn").gameObject);
+		// 強制アップデート中はスタートボタンがない
+		if (GameObject.Find ("LoadingCanvas/StartBtn") != null) {
+			Destroy (GameObject.Find ("LoadingCanvas/StartBtn").gameObject);
+		}
 		
 		// This resets step to 0 and creates a new loading bar.
 		DoGameStart ();

@@ -29,9 +29,8 @@ public class ObjectPoolManager : SingletonMonoBehaviour<ObjectPoolManager>
         // 오브젝트풀에 비활성화된 프리팹이 존재하면 재사용
         for (int i = 0; i < poolObj[keyName].Count; i++)
         {
-            // An object counts as free when it is inactive in the hierarchy, so an object whose
-            // parent is hidden can be handed out while it is still in use.
-            if (!poolObj[keyName][i].activeInHierarchy)
+            // An object counts as free once Destroy has deactivated it, even when its parent is shown.
+            if (!poolObj[keyName][i].activeSelf)
             {
                 // 포지션값 수정
                 poolObj[keyName][i].transform.position = poolObjPos[keyName];

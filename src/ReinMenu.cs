@@ -84,8 +84,10 @@ public class ReinMenu : MonoBehaviour {
 
 	//表示用プレイヤーデータ更新
 	void UpdateParam(){
+		// The pieces take the level and the stage, the shards the level and the companions' levels.
+		bool lvChanged = nowLv != Unit.lv;
 		/// <summary> ここからレベル関連での計算 </summary>
-		if(nowLv != Unit.lv || peaceUpRate != nowPeaceUpRate ){
+		if(lvChanged || nowStage != Player.nowStage || peaceUpRate != nowPeaceUpRate ){
 			nowLv = Unit.lv;
 
 			kSumVal = 0;
@@ -118,8 +120,10 @@ public class ReinMenu : MonoBehaviour {
 			nowPeaceUpRate = peaceUpRate;
 		}
 
+		int lastSumLv = sumLv;
+		SumHerosLv();
 		/// <summary> ここからステージ関連での計算 </summary>
-		if(nowStage != Player.nowStage || splitUpRate != nowSplitUpRate){
+		if(lvChanged || sumLv != lastSumLv || nowStage != Player.nowStage || splitUpRate != nowSplitUpRate){
 			nowStage = Player.nowStage;
 
 			SumHerosLv();

@@ -257,8 +257,7 @@ public class SkillBtn4 : MonoBehaviour
 
 		CoolDown.gameObject.SetActive(false);
 
-		// The bonus variant sets heroUpRate to nowRate alone, without adding 100.
-		Skills.heroUpRate = nowRate;
+		Skills.heroUpRate = nowRate + 100;
 
 		//カウントダウンはゲーム中継続時間の半分の時間
 		StartCoroutine("countDown", ( int )( effectTime / 2));

@@ -112,11 +112,14 @@ public class SocialManager : SingletonMonoBehaviour<SocialManager> {
 		// The footer is appended for every type, so a non-rebirth share posts only this footer.
 		msg += "\n【ぷちドラシル】\n";
 		
-		// SS作る.
-		yield return StartCoroutine(MovePict(imgPath));
+		// SS作る (画像のある転生だけ; 他は画像なしで投稿).
+		if (imgPath != string.Empty) {
+			yield return StartCoroutine(MovePict(imgPath));
+			imgPath = GetScreenShotPath();
+		}
 
 		// つぶやく.
-		SingletonMonoBehaviour<HttpManager>.Instance.SnsShare(msg, type, GetScreenShotPath());
+		SingletonMonoBehaviour<HttpManager>.Instance.SnsShare(msg, type, imgPath);
 	}
 
 	// スクリーンショットパス.

@@ -113,17 +113,21 @@ namespace Tests
 			Assert.Equal(2, Hero(2).lv);
 			Assert.Equal(money - 30, player.money);
 			Assert.Equal("2", Text(Ain + "2/Param1"));
+			// taps more than a second apart stay single levels
+			Run("wait 1.2", "call " + Ain + "2 CheckAinNode.StartPush", "call " + Ain + "2 CheckAinNode.StopPush");
+			Assert.Equal(3, Hero(2).lv);
+			Assert.Null(Obj(Ain + "2/Button2"));
 
 			// Holding opens +10 and +100; the passive skill of level 10 (tap damage +5%) is learned
 			Run("call " + Ain + "2 CheckAinNode.StartPush", "wait 1.2");
 			Assert.Equal("+10", Text(Ain + "2/Button2/Msg"));
 			Run("call " + Ain + "2/Button2 CharacterBtn.LvUp 10");
-			Assert.Equal(12, Hero(2).lv);
+			Assert.Equal(13, Hero(2).lv);
 			Assert.Equal(5f, Usually.UpRateSkill.valAtkUpRate);
 			Assert.Equal(5f, Usually.UpRateSkill.valAtkUpRateP);
 			Assert.Contains("ダメージUP【タップ】を習得", Texts("InfoCanvas"));
 			Run("call " + Ain + "2/Button3 CharacterBtn.LvUp 100");
-			Assert.Equal(112, Hero(2).lv);
+			Assert.Equal(113, Hero(2).lv);
 			// level 50: all companions +5%, level 100: tap +10%
 			Assert.Equal(5f, Usually.UpRateSkill.allAtkUpRate);
 			Assert.Equal(15f, Usually.UpRateSkill.valAtkUpRate);
@@ -134,7 +138,7 @@ namespace Tests
 			Run("call " + Ain + "2 CheckAinNode.StartPush", "wait 1.2", "call " + Ain + "2/Button3 CharacterBtn.LvUp 100", "wait 0.4");
 			Assert.Equal(500, Hero(2).lv);
 			Assert.False(Get<Button>(Ain + "2/Button1").interactable);
-			Assert.Equal("最大Lv", Text(Ain + "2/Button2/Msg"));
+			Assert.Equal("最大Lv", Text(Ain + "2/Button1/Msg"));
 			money = player.money;
 			Run("call " + Ain + "2 CheckAinNode.LvUp 1");
 			Assert.Equal(500, Hero(2).lv);
@@ -146,11 +150,16 @@ namespace Tests
 		[Fact]
 		public void EvolvingSpendsShardsUnlocksEvolutionSkillsAndCountsMissions()
 		{
-			StartAt(3, "0", "1000");
+			StartAt(3);
 			Summon(1);
 			const string Menu = "BigMenus/CharaMenu/";
 			Run("call " + Ain + "1/ThumNail DispCharaMenu.OpenCharaMenu");
 			Assert.Equal("1", Text(Menu + "EvoBtn/Text"));
+			Assert.False(Get<Button>(Menu + "EvoBtn").interactable);
+			// shards earned while the menu is open enable it
+			Usually.Player.AddSpilit(1000);
+			Run("wait 0.1");
+			Assert.True(Get<Button>(Menu + "EvoBtn").interactable);
 			Assert.Equal("進化Lv <color=red>1</color>", Text(Menu + "EvoSkillBg/SkillList/0/Learn/Lv"));
 
 			Run("call " + Menu + " CharaMenu.PushEvo", "wait 0.1");
@@ -236,6 +245,16 @@ namespace Tests
 			Assert.Null(Obj(Pre + "TargetCharaMenu"));
 			Run("call " + Pre + " CharaMenuPre.OpenSkillTarget1 1");
 			Assert.Equal("炎の魔獣イフリート", Text(Pre + "TargetCharaMenu/TargetName"));
+
+			// learning 一族の結束 (cost down for type 2, while companion 2 is summoned) leaves the damage rate as it is
+			const string skills = ",\"eSkillList\":[[1,5,1,0],[2,8,1,0],[3,14,1,0],[4,15,0,0],[5,19,0,0]]}";
+			PlayerPrefs.SetString("SAVE_AIN_4", "{\"evolv\":2" + skills);
+			Run("call " + Pre + " CharaMenuPre.InitParam 4");
+			string rate = Text(Pre + "TargetChara/Content/RateBg/TextField/Text");
+			PlayerPrefs.SetString("SAVE_AIN_4", "{\"evolv\":3" + skills);
+			Run("call " + Pre + " CharaMenuPre.InitParam 4");
+			Assert.Equal("習得済み", Text(Pre + "EvoSkillBg/SkillList/2/Learn/Lv"));
+			Assert.Equal(rate, Text(Pre + "TargetChara/Content/RateBg/TextField/Text"));
 			NoExceptions();
 		}
 

@@ -223,6 +223,13 @@ namespace Tests
 			Assert.Equal(before, dps.totalDps);
 			Assert.Matches("^14:[0-5][0-9]$", Text("UICanvas/SkillBtns/SkillBtn3/Text"));
 			Assert.Matches("^29:[0-5][0-9]$", Text("UICanvas/SkillBtns/SkillBtn4/Text"));
+
+			// after the shop's skill reset, the bonus variant raises their attack as the skill does, for half its time
+			SaveManager.Instance.SkillReset();
+			Run("wait 1.1", "call UICanvas/SkillBtns/SkillBtn4 SkillBtn4.doSkillOmake", "wait 0.1");
+			Assert.Equal(200f, companion.upRate);
+			Run("wait 16");
+			Assert.Equal(100f, companion.upRate);
 			NoExceptions();
 		}
 

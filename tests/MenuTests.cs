@@ -404,6 +404,10 @@ namespace Tests
 			Assert.True(again.activeSelf);
 			Assert.Equal(start.x, again.transform.position.x);
 			Assert.Equal(start.y, again.transform.position.y);
+
+			// one still in use under a hidden parent is not handed out again
+			canvas.gameObject.SetActive(false);
+			Assert.NotSame(first, pool.GetPoolObj("EffectHit", "Effect/Front", canvas));
 		}
 
 		[Fact]

@@ -193,6 +193,7 @@ namespace Tests
 		{
 			NewGame();
 			PlayerPrefs.SetString("SAVE_SUMMON_UNITS", "[1]");
+			PlayerPrefs.SetInt("SAVE_VAL_LV", 50);
 			StartMain();
 			UsuallyFind u = Get<UsuallyFind>("PlayerParam");
 			BigInteger dps = Get<CalcDps>("Dps").totalDps;
@@ -204,12 +205,15 @@ namespace Tests
 			Assert.Equal(reward, SaveManager.Instance.LoadSuspendMoneydata());
 			Assert.NotNull(Obj("UICanvas/Coin_box"));
 			Assert.Equal("放置銀貨", Text("InfoCanvas/InfoMenu/PageTitle/Text"));
+			Run("call UICanvas/SkillBtns/SkillBtn1 SkillBtn1.doSkill");
 
 			Restart();
 			StartMain();
 			Assert.Null(Obj("UICanvas/Coin_box"));
 			Run("wait 2");
 			Assert.NotNull(Obj("UICanvas/Coin_box"));
+			// the pending reward has no suspend time left: the skill's cooldown goes on
+			Assert.InRange(Get<SkillBtn1>("UICanvas/SkillBtns/SkillBtn1").timeLeft, 580, 600);
 			Assert.Null(Obj("InfoCanvas/InfoMenu"));
 
 			u = Get<UsuallyFind>("PlayerParam");
@@ -351,6 +355,12 @@ namespace Tests
 			Assert.StartsWith("1回目の転生！\nステージ：1\n", post.Message);
 			Assert.NotEqual(shot, post.Image);
 			Assert.Null(Obj("InfoCanvas/ShareConf"));
+
+			// another type has no picture: posted without one
+			Run("call PlayerParam UsuallyFind.PushShareBtnNoSS " + GameDefines.SnsShareType.SNS_TYPE_MAIN, "wait 1");
+			post = Server.Shares[2];
+			Assert.Equal(GameDefines.SnsShareType.SNS_TYPE_MAIN, post.Type);
+			Assert.Null(post.Image);
 			NoExceptions();
 		}
 

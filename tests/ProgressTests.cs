@@ -141,6 +141,14 @@ namespace Tests
 			// pieces: lv/100 = 12, stage²/1000 = 90, +10% = 112, ticket ×1.5 = 168;
 			// shards: 12, (1600/750)² = 4, +15% = 18, no ticket
 			Assert.Equal(new[] { "12", "90", "56", "168", "12", "4", "0", "18" }, ReinTexts());
+			// while it is open: companions at 2250 levels, shards (3)² = 9 → 24; two stages more, pieces 91 → 113 → 169
+			Get<Character>("Heros/1").lv = 1450;
+			Run("wait 0.1");
+			Assert.Equal("24", Text(Rein + "/SpilitBg/Bg/SumVal"));
+			Param.AddStage();
+			Param.AddStage();
+			Run("wait 0.1");
+			Assert.Equal(new[] { "12", "91", "56", "169", "12", "9", "0", "24" }, ReinTexts());
 
 			GameObject before = Obj("PlayerParam");
 			Run("call " + Rein + " ReinMenu.PushButton 1");
@@ -151,8 +159,8 @@ namespace Tests
 			Assert.NotSame(before, Obj("PlayerParam"));
 			Assert.Null(Obj("FadeCanvas/FadeObject"));
 			PlayerParam player = Param;
-			Assert.Equal(new BigInteger(168), player.godPeace);
-			Assert.Equal(new BigInteger(18), player.spilit);
+			Assert.Equal(new BigInteger(169), player.godPeace);
+			Assert.Equal(new BigInteger(24), player.spilit);
 			Assert.Equal(BigInteger.Zero, player.money);
 			Assert.Equal(1, player.nowStage);
 			Assert.Equal(0, player.nowWave);
@@ -162,8 +170,8 @@ namespace Tests
 			Assert.Empty(player.summonUnits);
 			Assert.Equal(0, Obj("Heros").transform.childCount);
 			Assert.Equal(1, Mission.reinNum);
-			Assert.Equal(168, Mission.getGodPeace);
-			Assert.Equal(18, Mission.getSpilit);
+			Assert.Equal(169, Mission.getGodPeace);
+			Assert.Equal(24, Mission.getSpilit);
 			NoExceptions();
 		}
 
