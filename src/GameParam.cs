@@ -161,11 +161,11 @@ public class GameParam : Token {
 	// サスペンド時間計算
 	public void CalcSuspendTime()
 	{
-		// サスペンド時間チェック (記録がなければ経過なし)
-		int start = PlayerPrefs.GetInt(NameDefines.SUSPEND_TIME, PlayerPrefs.GetInt(NameDefines.AWAKE_TIME) + (int)Time.realtimeSinceStartup);
 		// Same time base as the stored suspend time. For example, stored 1000 and now 1600 give
 		// cal = 600 seconds.
 		int end   = (PlayerPrefs.GetInt(NameDefines.AWAKE_TIME) + (int)Time.realtimeSinceStartup);
+		// サスペンド時間チェック (記録がなければ経過なし)
+		int start = PlayerPrefs.GetInt(NameDefines.SUSPEND_TIME, end);
 		int cal   = end - start;
 		// Clamped so a negative difference neither adds time to the skill cooldowns nor produces a
 		// negative reward. The cooldowns below use the uncapped value; the 48-hour cap applies

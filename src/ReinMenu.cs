@@ -126,8 +126,6 @@ public class ReinMenu : MonoBehaviour {
 		if(lvChanged || sumLv != lastSumLv || nowStage != Player.nowStage || splitUpRate != nowSplitUpRate){
 			nowStage = Player.nowStage;
 
-			SumHerosLv();
-
 			sSumVal = 0;
 
 			float sValLv = Mathf.Floor(Unit.lv / 100);
