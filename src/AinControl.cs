@@ -36,11 +36,11 @@ public class AinControl : Token
 		}
 		for (int i = 0; i < this.Player.summonUnits.Count; i++)
 		{
-			int num = this.Player.summonUnits[i];
+			int unitId = this.Player.summonUnits[i];
 			// The saved evolution stage, looked up by the unit id as a string, chooses which image
 			// is shown.
-			int evoNum = SingletonMonoBehaviour<SaveManager>.Instance.LoadUnitData(num.ToString());
-			base.StartCoroutine(this.InitHeroParam(num, evoNum, false));
+			int evoNum = SingletonMonoBehaviour<SaveManager>.Instance.LoadUnitData(unitId.ToString());
+			base.StartCoroutine(this.InitHeroParam(unitId, evoNum, false));
 		}
 		this.Player.DispSummonMark();
 	}
@@ -85,7 +85,7 @@ public class AinControl : Token
 			Vector2 pos = this.ScrollViewAin.transform.FindChild("Content").GetComponent<RectTransform>().anchoredPosition;
 			// Scrolls the list so a newly summoned entry shows, at 110 units per slot; slot 3
 			// gives a y offset of 330.
-			pos.y = (float)this.Player.NowUnitWaku * 110f;
+			pos.y = this.Player.NowUnitWaku * 110f;
 			this.ScrollViewAin.transform.FindChild("Content").GetComponent<RectTransform>().anchoredPosition = pos;
 			base.StartCoroutine(EffectManager.Instance.Particle(Node.gameObject, Node.gameObject.transform.FindChild("ThumNail").GetComponent<RectTransform>()));
 		}

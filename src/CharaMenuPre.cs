@@ -181,43 +181,43 @@ public class CharaMenuPre : Token {
     /// </summary>
     /// <param name="num"></param>
     private void DispSkillText(int num) {
-        GameObject SkillList = EvoSkillList[num].gameObject;
+        GameObject evoSkillRow = EvoSkillList[num].gameObject;
         //参照ReadOnly
         int[] skillData = (int[])Usually.Game.unitESkill[id][num].Clone();
         //Read
         int skillId = skillData[MasterData.ESkillId];
         string[] skillStatus = (string[])Usually.Game.eSkillData[skillId].Clone();
-        //guaranteeイニシャライズ
-        int guarantee = 1;
+        //skillLvイニシャライズ
+        int skillLv = 1;
         int[][] skillParams;
         //AB化参照
         if (SaveManager.Instance.ExistsAinParam(id.ToString())) {
             skillParams = SaveManager.Instance.LoadUnitESkillData(id.ToString());
-            guarantee = skillParams[num][MasterData.ESkillAfLv];
+            skillLv = skillParams[num][MasterData.ESkillAfLv];
         }
         //skillVal
         int skillVal = int.Parse(skillStatus[MasterData.ESkillDDefParam]);
         // Only a level above 1 adds the per-level increase, and it adds UpVal times the full
         // level, e.g. default 10, UpVal 2, level 3 gives 10 + 2*3 = 16.
-        if (guarantee > 1) {
-            skillVal += int.Parse(skillStatus[MasterData.ESkillUpVal]) * guarantee;
+        if (skillLv > 1) {
+            skillVal += int.Parse(skillStatus[MasterData.ESkillUpVal]) * skillLv;
         }
-        int skillLevel = Usually.Game.unitESkill[id][num][MasterData.ESkillLearnLv];
+        int learnLv = Usually.Game.unitESkill[id][num][MasterData.ESkillLearnLv];
         // The skill counts as learned once the current evolution level reaches the skill's learn
         // level. This same check decides below whether the value is added to sumRate.
-        if (skillLevel <= evoLv /* numが習得済み*/) {
+        if (learnLv <= evoLv /* numが習得済み*/) {
             //習得済み
-            SkillList.transform.FindChild("Learn").FindChild("Lv").GetComponent<Text>().text = "習得済み";
-            SkillList.transform.transform.FindChild("Learn").FindChild("Text").GetComponent<Text>().text = "Lv <color=red>" + guarantee + "</color>";
+            evoSkillRow.transform.FindChild("Learn").FindChild("Lv").GetComponent<Text>().text = "習得済み";
+            evoSkillRow.transform.transform.FindChild("Learn").FindChild("Text").GetComponent<Text>().text = "Lv <color=red>" + skillLv + "</color>";
         } else {
-            SkillList.transform.FindChild("Learn").FindChild("Lv").GetComponent<Text>().text = "進化Lv <color=red>" + skillLevel + "</color>";
-            SkillList.transform.FindChild("Learn").FindChild("Text").GetComponent<Text>().text = "で習得";
+            evoSkillRow.transform.FindChild("Learn").FindChild("Lv").GetComponent<Text>().text = "進化Lv <color=red>" + learnLv + "</color>";
+            evoSkillRow.transform.FindChild("Learn").FindChild("Text").GetComponent<Text>().text = "で習得";
         }
         //ここからTypeによる場合分けが始まる
         GameObject[] calcTypes = {
-                SkillList.transform.FindChild("SkillText").gameObject,
-                SkillList.transform.FindChild("SkillTextPic1").gameObject,
-                SkillList.transform.FindChild("SkillTextPic2").gameObject
+                evoSkillRow.transform.FindChild("SkillText").gameObject,
+                evoSkillRow.transform.FindChild("SkillTextPic1").gameObject,
+                evoSkillRow.transform.FindChild("SkillTextPic2").gameObject
             };
         // All three text layouts are hidden first so that only the layout chosen by the switch is
         // shown, even when a row is filled again.
@@ -228,7 +228,7 @@ public class CharaMenuPre : Token {
             // The four self-boost types only add to sumRate after the skill is learned; unlearned
             // skills are still shown with their value.
             case (int)GameDefines.EvoSkillType.ATK_UP_SELF:
-                if (skillLevel <= evoLv) {
+                if (learnLv <= evoLv) {
                     //加算
                     sumRate += skillVal;
                 }
@@ -236,7 +236,7 @@ public class CharaMenuPre : Token {
                 calcTypes[0].transform.FindChild("Text").GetComponent<Text>().text = skillStatus[MasterData.ESkillDDes] + "<color=red><size=18>" + skillVal + "</size></color>%UP";
                 break;
             case (int)GameDefines.EvoSkillType.ATK_UP_SELF_ALWAYS_DMG:
-                if (skillLevel <= evoLv) {
+                if (learnLv <= evoLv) {
                     //加算
                     sumRate += skillVal;
                 }
@@ -244,7 +244,7 @@ public class CharaMenuPre : Token {
                 calcTypes[0].transform.FindChild("Text").GetComponent<Text>().text = skillStatus[MasterData.ESkillDDes] + "<color=red><size=18>" + skillVal + "</size></color>%UP";
                 break;
             case (int)GameDefines.EvoSkillType.ATK_UP_SELF_CRI:
-                if (skillLevel <= evoLv) {
+                if (learnLv <= evoLv) {
                     //加算
                     sumRate += skillVal;
                 }
@@ -252,7 +252,7 @@ public class CharaMenuPre : Token {
                 calcTypes[0].transform.FindChild("Text").GetComponent<Text>().text = skillStatus[MasterData.ESkillDDes] + "<color=red><size=18>" + skillVal + "</size></color>%UP";
                 break;
             case (int)GameDefines.EvoSkillType.ATK_UP_SELF_TAPDMG:
-                if (skillLevel <= evoLv) {
+                if (learnLv <= evoLv) {
                     //加算
                     sumRate += skillVal;
                 }

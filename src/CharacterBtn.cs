@@ -48,8 +48,8 @@ public class CharacterBtn : Token {
 	}
 
 	public void LvUp(int add_lv){
-		GameObject child = transform.parent.gameObject;
-		CheckAinNode checkAinNode = child.GetComponent<CheckAinNode>();
+		GameObject parentObj = transform.parent.gameObject;
+		CheckAinNode checkAinNode = parentObj.GetComponent<CheckAinNode>();
 		// Level-ups are passed to CheckAinNode on the parent.
 		checkAinNode.LvUp(add_lv);
 	}

@@ -58,9 +58,9 @@ public class CheckValSkillNode1 : MonoBehaviour {
         builder.Append("</color>倍ダメージ");
         skillText.text = builder.ToString();
 
-        StringBuilder builder2 = new StringBuilder("Lv ");
-        builder2.Append(SkillBtn.needLv.ToString());
-        needLv.transform.FindChild("Text").GetComponent<Text>().text = builder2.ToString();
+        StringBuilder needLvBuilder = new StringBuilder("Lv ");
+        needLvBuilder.Append(SkillBtn.needLv.ToString());
+        needLv.transform.FindChild("Text").GetComponent<Text>().text = needLvBuilder.ToString();
 
         // Learning is unlocked once the hero level reaches the skill's needLv.
         this.isLearn = (this.Unit.lv < SkillBtn.needLv) ? false : true;

@@ -62,14 +62,14 @@ public class CheckValSkillNode2 : MonoBehaviour
 		// nowRate is an interval, so its reciprocal is shown as attacks per second; the int cast
 		// truncates, e.g. a rate of 0.3 gives 3, not 3.33. A zero rate divides to infinity before
 		// the cast.
-		int num = (int)(1f / this.SkillBtn.nowRate);
+		int attacksPerSec = (int)(1f / this.SkillBtn.nowRate);
 		StringBuilder stringBuilder = new StringBuilder("光の羽根を飛ばし<color=red>");
-		stringBuilder.Append(num.ToString());
+		stringBuilder.Append(attacksPerSec.ToString());
 		stringBuilder.Append("</color>回/秒の自動攻撃");
 		this.skillText.text = stringBuilder.ToString();
-		StringBuilder stringBuilder2 = new StringBuilder("Lv ");
-		stringBuilder2.Append(this.SkillBtn.needLv.ToString());
-		this.needLv.transform.FindChild("Text").GetComponent<Text>().text = stringBuilder2.ToString();
+		StringBuilder needLvBuilder = new StringBuilder("Lv ");
+		needLvBuilder.Append(this.SkillBtn.needLv.ToString());
+		this.needLv.transform.FindChild("Text").GetComponent<Text>().text = needLvBuilder.ToString();
 		// Stays false until the unit reaches the skill's required level; once true it is never
 		// reset.
 		this.isLearn = (this.Unit.lv >= this.SkillBtn.needLv);
@@ -135,9 +135,9 @@ public class CheckValSkillNode2 : MonoBehaviour
 			this.needMoney = this.Usually.Formula.GetValSkillMoneyBig(this.Skills.nowLv[this.num], this.getMoney, this.num);
 			this.CheckMoney();
 			this.lvText.text = this.Skills.nowLv[this.num].ToString();
-			int num = (int)(1f / this.SkillBtn.nowRate);
+			int attacksPerSec = (int)(1f / this.SkillBtn.nowRate);
 			StringBuilder stringBuilder = new StringBuilder("光の羽根を飛ばし<color=red>");
-			stringBuilder.Append(num.ToString());
+			stringBuilder.Append(attacksPerSec.ToString());
 			stringBuilder.Append("</color>回/秒の自動攻撃");
 			this.skillText.text = stringBuilder.ToString();
 			AudioManager.Instance.PlaySE(NameDefines.LVUP_SE, 0f);

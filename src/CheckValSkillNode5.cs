@@ -61,10 +61,10 @@ public class CheckValSkillNode5 : MonoBehaviour
 		stringBuilder.Append(this.SkillBtn.nowRate.ToString());
 		stringBuilder.Append("</color>%の銀貨獲得");
 		this.skillText.text = stringBuilder.ToString();
-		StringBuilder stringBuilder2 = new StringBuilder();
-		stringBuilder2.Append("Lv ");
-		stringBuilder2.Append(this.SkillBtn.needLv.ToString());
-		this.needLv.transform.FindChild("Text").GetComponent<Text>().text = stringBuilder2.ToString();
+		StringBuilder needLvBuilder = new StringBuilder();
+		needLvBuilder.Append("Lv ");
+		needLvBuilder.Append(this.SkillBtn.needLv.ToString());
+		this.needLv.transform.FindChild("Text").GetComponent<Text>().text = needLvBuilder.ToString();
 		// Stays false until the unit reaches the skill's required level; once true it is never
 		// reset.
 		this.isLearn = (this.Unit.lv >= this.SkillBtn.needLv);

@@ -143,15 +143,15 @@ public class EffectManager : SingletonMonoBehaviour<EffectManager>
         var Omake = Instantiate(_prefab);
         Omake.transform.SetParent(autoList.transform, false);
 
-        var Obj01 = Omake.transform.FindChild("Text").GetComponent<Text>();
-        Obj01.text = msg;
+        var msgText = Omake.transform.FindChild("Text").GetComponent<Text>();
+        msgText.text = msg;
 
         var SpriteSet = Resources.LoadAll<Sprite>("Atlas/UI");
 
         var piyoryPic = Omake.transform.FindChild("Icon").GetComponent<Image>();
 
-        var br = Array.Find(SpriteSet, (Sprite sprite) => sprite.name.Equals("coin"));
-        piyoryPic.sprite = br;
+        var coinSprite = Array.Find(SpriteSet, (Sprite sprite) => sprite.name.Equals("coin"));
+        piyoryPic.sprite = coinSprite;
 
         StartCoroutine(MonitorArea(Omake, playTime));
     }

@@ -329,7 +329,7 @@ public class Unit : Token
         iTween.Stop(this.gameObject);
 
         Vector3 tmp = boss.GetComponent<RectTransform>().localPosition;
-        Vector3 tmp2 = tmp;
+        Vector3 effectPos = tmp;
         Vector3 outV = new Vector3(0, 0, 0);
 
         // The max is exclusive, so y_pos is -16 to 7 and the height offset is -160 to 70.
@@ -342,20 +342,20 @@ public class Unit : Token
             case UNIT_POS_STATE.RIGHT:
                 pos_state = UNIT_POS_STATE.LEFT;
                 tmp += new Vector3(LEFT_POS_X, defaultY);//左には原点をベースにプラマイで計算してます
-                tmp2 +=new Vector3(-33,defaultY + 25);
+                effectPos +=new Vector3(-33,defaultY + 25);
                 outV += new Vector3(0, 180, 0);
                 break;
             case UNIT_POS_STATE.DEFAULT:
                 pos_state = UNIT_POS_STATE.RIGHT;
                 tmp += new Vector3(RIGHT_POS_X, defaultY);
                 outV += new Vector3(0, 180, 0);
-                tmp2 +=new Vector3(30, defaultY+25);
+                effectPos +=new Vector3(30, defaultY+25);
                 break;
             case UNIT_POS_STATE.LEFT:
                 pos_state = UNIT_POS_STATE.RIGHT;
                 tmp += new Vector3(RIGHT_POS_X , defaultY);
                 outV += new Vector3(0, 180, 0);
-                tmp2 += new Vector3(30, defaultY + 25);
+                effectPos += new Vector3(30, defaultY + 25);
                 break;
         }
 
@@ -371,7 +371,7 @@ public class Unit : Token
         // gives 0, and dx 0, dy 100 gives 90.
         float angle = rad * Mathf.Rad2Deg * -1 + 90;
 
-        EffectAttack(tmp2, angle);
+        EffectAttack(effectPos, angle);
     }
 
     void MoveToDefault()

@@ -119,25 +119,25 @@ public class UsuallyFind : MonoBehaviour
 	 **/
 	public void ObjSetActive(GameObject Obj, bool type)
 	{
-		int	intFlg1;
-		bool flg1;
+		int	oppositeInt;
+		bool oppositeState;
 
 
 		if(type)
 		{
-			intFlg1 = 0;
+			oppositeInt = 0;
 		}
 		else
 		{
-			intFlg1 = 1;
+			oppositeInt = 1;
 		}
 
-		flg1 = ((intFlg1 != 0));
+		oppositeState = ((oppositeInt != 0));
 
 
-		// SetActive is called only when the state actually changes: activeSelf equals flg1 only
+		// SetActive is called only when the state actually changes: activeSelf equals oppositeState only
 		// when it differs from type.
-		if(Obj.activeSelf == flg1)
+		if(Obj.activeSelf == oppositeState)
 		{
 			Obj.SetActive(type);
 		}
@@ -148,24 +148,24 @@ public class UsuallyFind : MonoBehaviour
 	public void ObjInteractable(Button ButtonObj, bool type)
 	{
 
-		int  intFlg1;
-		bool flg1;
+		int  oppositeInt;
+		bool oppositeState;
 
 
 		if(type)
 		{
-			intFlg1 = 0;
+			oppositeInt = 0;
 		}
 		else
 		{
-			intFlg1 = 1;
+			oppositeInt = 1;
 		}
 
-		flg1 = ((intFlg1 != 0));
+		oppositeState = ((oppositeInt != 0));
 
 
 		// Same pattern as ObjSetActive: interactable is written only when it changes.
-		if(ButtonObj.interactable == flg1)
+		if(ButtonObj.interactable == oppositeState)
 		{
 			ButtonObj.interactable = type;
 		}
