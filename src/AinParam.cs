@@ -154,16 +154,14 @@ public class AinParam : Token
     /// </summary>
     public int GetNeedKakera(int nowEvoLv)
     {
-        int nextLv = EvoLvLists[nowEvoLv,1];
-        return nextLv;
+        return EvoLvLists[nowEvoLv,1];
     }
     /// <summary>
     /// Returns the level cap for the given evolution stage, for example 1000 at stage 1.
     /// </summary>
     public int GetMaxLv(int nowEvoLv)
     {
-        int nextLv = EvoLvLists[nowEvoLv,0];
-        return nextLv;
+        return EvoLvLists[nowEvoLv,0];
     }
 
     //なかまキャラクターの基礎DPSを計算する

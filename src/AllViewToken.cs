@@ -75,7 +75,7 @@ public class ScrollViewAin : Token
 
         // At 30 summons the node is hidden for good; this is checked before the count-versus-max
         // test so a full roster never shows the locked text.
-        if (30.Equals(NowWaku))
+        if (NowWaku == 30)
         {
             // 召喚演出が非表示
             Usually.ObjSetActive(SummonNode, false);

@@ -158,8 +158,6 @@ public class FadeManager : SingletonMonoBehaviour<FadeManager>
         tm.anchorMin = new Vector2(0f, 0f);
         tm.anchoredPosition = new Vector2(0f, 0f);
 
-        var Color = black.AddComponent<RawImage>();
-
-        return Color;
+        return black.AddComponent<RawImage>();
     }
 }

@@ -250,7 +250,7 @@ public class GameParam : Token {
 		{
 			// Guarded by the Find above, so repeated resumes do not stack duplicate coin boxes.
 			GameObject prefab = GetPrefabPass(null, "Coin_box", "Effect/Front");
-			GameObject eff = (GameObject)Instantiate(prefab);
+			GameObject eff = Instantiate(prefab);
 			eff.transform.SetParent(GameObject.Find("UICanvas").transform, false);
 			eff.name = "Coin_box";
 		}

@@ -31,7 +31,7 @@ public class MissionMenu : Token {
 		_prefab = GetPrefabPass (_prefab, "MenuNodeMis", "Node");
 		for(var n = 0; n < Mission.missionList.Length; n++){
 			var nameG = n.ToString ();
-			var _node = Instantiate (_prefab) as GameObject;
+			var _node = Instantiate (_prefab);
 			// Each node is named by its index, and the same index is the sprite name of its icon;
 			// with no matching icon the thumbnail gets a null sprite.
 			_node.name = nameG;

@@ -205,7 +205,7 @@ public class PlayerParam : Token
 		if(point > 0)
 		{
 			// Only gains count toward the money mission; spending is not reported.
-			Usually.Mission.UpdateParam((int)MissionDefine.MissionMoney, (int)point);
+			Usually.Mission.UpdateParam(MissionDefine.MissionMoney, (int)point);
 		}
 	}
 
@@ -249,7 +249,7 @@ public class PlayerParam : Token
 
 		if(point > 0)
 		{
-			Usually.Mission.UpdateParam((int)MissionDefine.MissionSpilit, (int)point);
+			Usually.Mission.UpdateParam(MissionDefine.MissionSpilit, (int)point);
 		}
 	}
 
@@ -264,7 +264,7 @@ public class PlayerParam : Token
 		SaveManager.Instance.SaveUserData();
 		if(point > 0)
 		{
-			Usually.Mission.UpdateParam((int)MissionDefine.MissionGodPeace, (int)point);
+			Usually.Mission.UpdateParam(MissionDefine.MissionGodPeace, (int)point);
 		}
 
 		CheckSubTuto(NameDefines.CAN_GET_WEAPON);
@@ -299,7 +299,7 @@ public class PlayerParam : Token
 		Usually.Boss.getMoneyStage = 0;
 		Usually.Boss.getMoneyMoney = 0;
 
-		Usually.Mission.UpdateParam((int)MissionDefine.MissionStage, nowStage);
+		Usually.Mission.UpdateParam(MissionDefine.MissionStage, nowStage);
 
 		// Recomputes the hero slots first, because DispSummonMark and the CAN_SUMMON hint both
 		// compare against it.
@@ -360,7 +360,7 @@ public class PlayerParam : Token
 		SaveManager.Instance.SaveArtifactData();
 
 		// ミッションチェック（ainを１とする。引数)
-		Usually.Mission.UpdateParam((int)MissionDefine.MissionArt, 1);
+		Usually.Mission.UpdateParam(MissionDefine.MissionArt, 1);
 	}
 
 	public void LvUpArtifact(int id, float needPoint)
@@ -531,7 +531,7 @@ public class PlayerParam : Token
 		SaveManager.Instance.SaveUserData();
 
 		if(point > 0) {
-			Usually.Mission.UpdateParamForBigInteger((int)MissionDefine.MissionMoney, point);
+			Usually.Mission.UpdateParamForBigInteger(MissionDefine.MissionMoney, point);
 		}
 
 		// The tutorial checks run after the gold is added, because the level-up hint compares
@@ -563,7 +563,7 @@ public class PlayerParam : Token
 
 		// Animate出したい
 		var _prefab = GetPrefabPass(null, "StageChange 1", "Fade");
-		GameObject Anime = Instantiate(_prefab) as GameObject;	
+		GameObject Anime = Instantiate(_prefab);	
 
 		Anime.transform.SetParent(FadeCanvas.transform, false);
 
@@ -715,7 +715,7 @@ public class PlayerParam : Token
 	public IEnumerator DispNewMark(int num, Vector2 pos, Vector3 scale, GameObject parent)
 	{
 		var newIcon = GetPrefabPass(null, "tutorial", "Effect/Fade");
-		GameObject mark = Instantiate(newIcon) as GameObject;
+		GameObject mark = Instantiate(newIcon);
 
 		mark.name = "tutorial";
 		mark.transform.SetParent(parent.transform, false);

@@ -106,14 +106,14 @@ public class ReinMenu : MonoBehaviour {
 			kSumVal = (int)kValLv + (int)kStageLv + (int)kSLev;
 			// A percentage bonus, truncated: 52 with 10% gives 52 + 5 = 57.
 			kSumVal += (kSumVal * peaceUpRate) / 100 ;
-			int calDamBefore = kSumVal;
+			int sumBeforeTicket = kSumVal;
 
 			//チケット
 			if (kakeraTesNum > 0 ) {
 				// The ticket adds half again, truncated: 57 becomes 85, and the bonus column shows
 				// the 28 added.
 				kSumVal = (int)(kSumVal * 1.5f);
-				KLastBonus.text = (kSumVal - calDamBefore).ToString();
+				KLastBonus.text = (kSumVal - sumBeforeTicket).ToString();
 			}
 
 			KSum.text = kSumVal.ToString();
@@ -141,12 +141,12 @@ public class ReinMenu : MonoBehaviour {
 
 			sSumVal = (int)sValLv + (int)sUnitLv + (int)sHerolv ;
 			sSumVal += (sSumVal * splitUpRate) / 100 ;
-			int calDamBefore = sSumVal;
+			int sumBeforeTicket = sSumVal;
 
 			//チケット
 			if (spilitTesNum > 0 ) {
 				sSumVal = (int)(sSumVal * 1.5f);
-				SLastBonus.text = (sSumVal - calDamBefore).ToString();
+				SLastBonus.text = (sSumVal - sumBeforeTicket).ToString();
 			}
 
 			SSum.text = sSumVal.ToString();
@@ -205,7 +205,7 @@ public class ReinMenu : MonoBehaviour {
         GameObject eff = Resources.Load("Prefabs/Effect/Front/Rebirth") as GameObject;
         // Activating the loaded prefab asset itself so the instance starts active.
         eff.SetActive(true);
-        GameObject _eff = Instantiate(eff) as GameObject;
+        GameObject _eff = Instantiate(eff);
         _eff.name = eff.name;
         _eff.transform.SetParent(effFront.transform, false);
 

@@ -208,8 +208,7 @@ public class SkillBtn1 : MonoBehaviour {
 
     public BigInteger GetRayDam()
     {
-        BigInteger val = Usually.Unit.atk * (int)nowRate;
-        return val;
+        return Usually.Unit.atk * (int)nowRate;
     }
 
     public void BtnOff()

@@ -236,7 +236,7 @@ public class SkillBtn3 : MonoBehaviour
 		timeLeft = recastTime;
 
 		//ヒーローのDPSの効果値により算出
-		tmpRate = Skills.heroDps * (BigInteger)(int)nowRate;
+		tmpRate = Skills.heroDps * (int)nowRate;
 		tmpRate /= 100;
 		Unit.UpRateForce = tmpRate;
 		Unit.InitParam();
@@ -270,7 +270,7 @@ public class SkillBtn3 : MonoBehaviour
 		CoolDown.gameObject.SetActive(false);
 
 		//ヒーローのDPSの効果値により算出
-		tmpRate = Skills.heroDps * (BigInteger)(int)nowRate;
+		tmpRate = Skills.heroDps * (int)nowRate;
 		tmpRate /= 100;
 		Unit.UpRateForce = tmpRate;
 		Unit.InitParam();
@@ -312,7 +312,7 @@ public class SkillBtn3 : MonoBehaviour
 
 		// Recomputes the bonus each second so a change in heroDps during the effect is applied;
 		// InitParam runs only when the value changes.
-		BigInteger compareRate = Skills.heroDps * (BigInteger)(int)nowRate / 100;
+		BigInteger compareRate = Skills.heroDps * (int)nowRate / 100;
 
 		if(tmpRate != compareRate){
 			tmpRate = compareRate;

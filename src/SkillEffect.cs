@@ -96,7 +96,7 @@ public class SkillEffect : Token {
 		}
 		if(this.effect_f_1 != null){
 			this.effect_f_1.SetActive( true );
-			GameObject effect = GameObject.Instantiate( this.effect_f_1) as GameObject;
+			GameObject effect = GameObject.Instantiate( this.effect_f_1);
 			effect.name = this.effect_f_1.name;
 			effect.transform.SetParent ( EffectFrontCanvas.transform , false );
 			effect.transform.localPosition = new Vector3( this.pos_f_1.x ,this.pos_f_1.y,effect.transform.localPosition.z );
@@ -104,7 +104,7 @@ public class SkillEffect : Token {
 		}
 		if(this.effect_f_2 != null){
 			this.effect_f_2.SetActive( true );
-			GameObject effect = GameObject.Instantiate( this.effect_f_2) as GameObject;
+			GameObject effect = GameObject.Instantiate( this.effect_f_2);
 			effect.name = this.effect_f_2.name;
 			effect.transform.SetParent ( EffectFrontCanvas.transform , false );
 			effect.transform.localPosition = new Vector3( this.pos_f_2.x ,effect.transform.localPosition.y,effect.transform.localPosition.z  );
@@ -112,7 +112,7 @@ public class SkillEffect : Token {
 		}
 		if(this.effect_b_1 != null){
 			this.effect_b_1.SetActive( true );
-			GameObject effect = GameObject.Instantiate( this.effect_b_1) as GameObject;
+			GameObject effect = GameObject.Instantiate( this.effect_b_1);
 			effect.name = this.effect_b_1.name;
 			effect.transform.SetParent ( EffectBackCanvas.transform , false );
 			effect.transform.localPosition = new Vector3( this.pos_b_1.x , this.pos_b_1.y ,effect.transform.localPosition.z );
@@ -120,7 +120,7 @@ public class SkillEffect : Token {
 		}
 		if(this.effect_fade != null){
 			this.effect_fade.SetActive( true );
-			GameObject effect = GameObject.Instantiate( this.effect_fade) as GameObject;
+			GameObject effect = GameObject.Instantiate( this.effect_fade);
 			effect.name = this.effect_fade.name;
 			effect.transform.SetParent ( EffectFadeCanvas.transform , false );
 			effect.transform.localPosition = new Vector3( this.pos_fade.x ,this.pos_fade.y,effect.transform.localPosition.z );
@@ -144,7 +144,7 @@ public class SkillEffect : Token {
 		}
 		if(this.effect_unit != null){
 			this.effect_unit.SetActive( true );
-			GameObject effect = GameObject.Instantiate( this.effect_unit) as GameObject;
+			GameObject effect = GameObject.Instantiate( this.effect_unit);
 			effect.name = this.effect_unit.name;
 			effect.transform.SetParent ( this.UnitCanvas.transform.Find("valkiry").transform , false );
 			effect.transform.localPosition = new Vector3( this.pos_unit.x , this.pos_unit.y, effect.transform.localPosition.z );

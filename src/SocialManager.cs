@@ -78,7 +78,7 @@ public class SocialManager : SingletonMonoBehaviour<SocialManager> {
 	private void OpenMenu(int type, Texture2D tex) {
 		// メニュー作る.
 		GameObject menu = Resources.Load("Prefabs/BigMenu/ShareConf") as GameObject;
-		GameObject newMenu = (GameObject)Instantiate (menu);
+		GameObject newMenu = Instantiate (menu);
 		newMenu.transform.SetParent(GameObject.Find("InfoCanvas").transform, false);
 		newMenu.name = "ShareConf";
 
