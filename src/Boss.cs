@@ -309,7 +309,7 @@ public class Boss : Token
 		}
 
 		/* 体力を減らす */
-		if (Usually.Game.isLowSpec == 0 || (Usually.Game.isLowSpec == 1 && animType != 2))
+		if (Usually.Game.isLowSpec == 0 || (Usually.Game.isLowSpec == 1 && animType != (int)GameDefines.BlowCategory.Attack))
 		{
 			StartCoroutine(DamageDisp(dam, animType,isCri));
 		}
@@ -323,10 +323,10 @@ public class Boss : Token
 		}
 
 		/* ボスの移動をしておく */
-		int temp = (short)(((maxHp - nowHp) * 100 / maxHp));
+		int lostPercent = (short)(((maxHp - nowHp) * 100 / maxHp));
 		// The enemy is pushed right in proportion to damage: at 40% lost it sits at 270 + 150 * 40
 		// / 100 = 330.
-		gameObject.GetComponent<RectTransform>().localPosition = new Vector3(initPosX + (damageMove * temp / 100), 0, 0);
+		gameObject.GetComponent<RectTransform>().localPosition = new Vector3(initPosX + (damageMove * lostPercent / 100), 0, 0);
 
 		/* 登場中でなければヒットアニメーション */
 		if (!animator.GetCurrentAnimatorStateInfo(0).IsName("entry"))
@@ -345,7 +345,7 @@ public class Boss : Token
 		{
 			// Type 2 hits never earn per-hit coins from the skill rate, but an explicit getRate
 			// still overrides.
-			float getMoneyRate = animType == 2 ? 0 : Skills.dropMoneyRate;
+			float getMoneyRate = animType == (int)GameDefines.BlowCategory.Attack ? 0 : Skills.dropMoneyRate;
 			// スキルによる取得かどうかの判定
 			bool isSkill = getMoneyRate > 0 ? true : false;
 			if (getRate > 0f)
@@ -437,9 +437,9 @@ public class Boss : Token
 			SetPositionTarget(PrefabKOEffect, localX - 40, localY);
 			PrefabKOEffect.SetActive(true);
 			ParticleSystem[] particel = PrefabKOEffect.GetComponentsInChildren<ParticleSystem>();
-			foreach (ParticleSystem temp1 in particel)
+			foreach (ParticleSystem particle in particel)
 			{
-				temp1.Play();
+				particle.Play();
 			}
 			// データ保存
 			if (killType == 3 || killType == 2 || saveCnt == 3)
@@ -727,105 +727,105 @@ public class Boss : Token
 	{
 		// Stage bosses are drawn larger than ordinary foes at every stage. Both ladders rise in
 		// steps of 0.05 per bracket up to 1.3 and 1.8, both from stage 1000.
-		int temp = PlayerParam.nowStage;
+		int stage = PlayerParam.nowStage;
 		if (bossType != 2)
 		{
-			if (temp < 10)
+			if (stage < 10)
 			{
 				scale = scale * 0.75f;
 			}
-			else if (temp >= 10 && temp < 20)
+			else if (stage >= 10 && stage < 20)
 			{
 				scale = scale * 0.8f;
 			}
-			else if (temp >= 20 && temp < 30)
+			else if (stage >= 20 && stage < 30)
 			{
 				scale = scale * 0.85f;
 			}
-			else if (temp >= 30 && temp < 40)
+			else if (stage >= 30 && stage < 40)
 			{
 				scale = scale * 0.9f;
 			}
-			else if (temp >= 40 && temp < 50)
+			else if (stage >= 40 && stage < 50)
 			{
 				scale = scale * 0.95f;
 			}
-			else if (temp >= 50 && temp < 70)
+			else if (stage >= 50 && stage < 70)
 			{
 				scale = scale * 1f;
 			}
-			else if (temp >= 70 && temp < 100)
+			else if (stage >= 70 && stage < 100)
 			{
 				scale = scale * 1.05f;
 			}
-			else if (temp >= 100 && temp < 200)
+			else if (stage >= 100 && stage < 200)
 			{
 				scale = scale * 1.1f;
 			}
-			else if (temp >= 200 && temp < 300)
+			else if (stage >= 200 && stage < 300)
 			{
 				scale = scale * 1.15f;
 			}
-			else if (temp >= 300 && temp < 500)
+			else if (stage >= 300 && stage < 500)
 			{
 				scale = scale * 1.2f;
 			}
-			else if (temp >= 500 && temp < 1000)
+			else if (stage >= 500 && stage < 1000)
 			{
 				scale = scale * 1.25f;
 			}
-			else if (temp >= 1000)
+			else if (stage >= 1000)
 			{
 				scale = scale * 1.3f;
 			}
 		}
 		else
 		{
-			if (temp < 10)
+			if (stage < 10)
 			{
 				scale = scale * 1.25f;
 			}
-			else if (temp >= 10 && temp < 20)
+			else if (stage >= 10 && stage < 20)
 			{
 				scale = scale * 1.3f;
 			}
-			else if (temp >= 20 && temp < 30)
+			else if (stage >= 20 && stage < 30)
 			{
 				scale = scale * 1.35f;
 			}
-			else if (temp >= 30 && temp < 40)
+			else if (stage >= 30 && stage < 40)
 			{
 				scale = scale * 1.4f;
 			}
-			else if (temp >= 40 && temp < 50)
+			else if (stage >= 40 && stage < 50)
 			{
 				scale = scale * 1.45f;
 			}
-			else if (temp >= 50 && temp < 70)
+			else if (stage >= 50 && stage < 70)
 			{
 				scale = scale * 1.5f;
 			}
-			else if (temp >= 70 && temp < 100)
+			else if (stage >= 70 && stage < 100)
 			{
 				scale = scale * 1.55f;
 			}
-			else if (temp >= 100 && temp < 200)
+			else if (stage >= 100 && stage < 200)
 			{
 				scale = scale * 1.6f;
 			}
-			else if (temp >= 200 && temp < 300)
+			else if (stage >= 200 && stage < 300)
 			{
 				scale = scale * 1.65f;
 			}
-			else if (temp >= 300 && temp < 500)
+			else if (stage >= 300 && stage < 500)
 			{
 				scale = scale * 1.7f;
 			}
-			else if (temp >= 500 && temp < 1000)
+			else if (stage >= 500 && stage < 1000)
 			{
 				scale = scale * 1.75f;
 			}
-			else if (temp >= 1000)
+			else if (stage >= 1000)
 			{
 				scale = scale * 1.8f;
 			}
@@ -895,7 +895,7 @@ public class Boss : Token
 	{
 		isAnime = true;
 		
-		GameObject BossAppear = Instantiate(GetPrefabPass(null, "Bossappear", "Effect/Fade")) as GameObject;
+		GameObject BossAppear = Instantiate(GetPrefabPass(null, "Bossappear", "Effect/Fade"));
 		BossAppear.transform.SetParent(UICanvas.transform, false);
 		SingletonMonoBehaviour<AudioManager>.Instance.PlaySE(NameDefines.BOSS_ALERT_SE);
 		yield return new WaitForSeconds(1.5f);

@@ -171,20 +171,20 @@ public class CharaMenu : Token
         // two, and SkillText shows plain text only.
         switch( int.Parse( thisSkillDataDetail[GameDefines.MasterData.ESkillDType] ) )
         {
-        case 2:
+        case (int)GameDefines.EvoSkillType.ATK_UP_TO_certain:
             //属性攻撃力UP
             this.Usually.ObjSetActive( objList[1], true );
             objList[1].transform.FindChild( "CharaIcon/Image" ).GetComponent<Image>().sprite = Resources.Load<Sprite>( "Image/Unit/" + this.Usually.Game.unitImg[ int.Parse( thisSkillDataDetail[GameDefines.MasterData.ESkillDTarget1] ) ][0] );
             objList[1].transform.FindChild( "Text" ).GetComponent<Text>().text = SingletonMonoBehaviour<DigitManager>.Instance.StringBuilder( new []{ "のダメージを<color=red><size=18>", skillVal.ToString(), "</size></color>%UP" } );
             break;
-        case 3:
+        case (int)GameDefines.EvoSkillType.ATK_UP_TO_TWO_RESULT:
             //組み合わせダメージアップ
             this.Usually.ObjSetActive( objList[2], true );
             objList[2].transform.FindChild( "CharaIcon/Image" ).GetComponent<Image>().sprite = Resources.Load<Sprite>( "Image/Unit/" + this.Usually.Game.unitImg[ int.Parse( thisSkillDataDetail[GameDefines.MasterData.ESkillDTarget1] ) ][0] );
             objList[2].transform.FindChild( "CharaIcon2/Image" ).GetComponent<Image>().sprite = Resources.Load<Sprite>( "Image/Unit/" + this.Usually.Game.unitImg[ int.Parse( thisSkillDataDetail[GameDefines.MasterData.ESkillDTarget2] ) ][0] );
             objList[2].transform.FindChild( "Text" ).GetComponent<Text>().text = SingletonMonoBehaviour<DigitManager>.Instance.StringBuilder( new []{ "のダメージを<color=red><size=18>", skillVal.ToString(), "</size></color>%UP" } );
             break;
-        case 4:
+        case (int)GameDefines.EvoSkillType.ATK_UP_TO_TYPE:
             //タイプ攻撃力UP
             this.Usually.ObjSetActive( objList[1], true );
             // Types 4 and 14 use the target field as a type-icon name rather than a unit index,
@@ -192,54 +192,54 @@ public class CharaMenu : Token
             objList[1].transform.FindChild( "CharaIcon/Image" ).GetComponent<Image>().sprite = Resources.Load<Sprite>( "Image/Icon/TypeIcon/" + thisSkillDataDetail[GameDefines.MasterData.ESkillDTarget1] );
             objList[1].transform.FindChild( "Text" ).GetComponent<Text>().text = SingletonMonoBehaviour<DigitManager>.Instance.StringBuilder( new []{ "のダメージを<color=red><size=18>", skillVal.ToString(), "</size></color>%UP" } );
             break;
-        case 8:
+        case (int)GameDefines.EvoSkillType.ATK_UP_IN_CHARA:
             //標的on攻撃力UP
             this.Usually.ObjSetActive( objList[1], true );
             objList[1].transform.FindChild( "CharaIcon/Image" ).GetComponent<Image>().sprite = Resources.Load<Sprite>( "Image/Unit/" + this.Usually.Game.unitImg[ int.Parse( thisSkillDataDetail[GameDefines.MasterData.ESkillDTarget1] ) ][0] );
             objList[1].transform.FindChild( "Text" ).GetComponent<Text>().text = SingletonMonoBehaviour<DigitManager>.Instance.StringBuilder( new []{ "がいるとダメージ<color=red><size=18>", skillVal.ToString(), "</size></color>%UP" } );
             break;
-        case 14:
+        case (int)GameDefines.EvoSkillType.SUMMON_COST_DOWN:
             //悪魔対応コスト軽減
             this.Usually.ObjSetActive( objList[1], true );
             objList[1].transform.FindChild( "CharaIcon/Image" ).GetComponent<Image>().sprite = Resources.Load<Sprite>( "Image/Icon/TypeIcon/" + thisSkillDataDetail[GameDefines.MasterData.ESkillDTarget1] );
             objList[1].transform.FindChild( "Text" ).GetComponent<Text>().text = SingletonMonoBehaviour<DigitManager>.Instance.StringBuilder( new []{ "の銀貨消費コスト<color=red><size=18>", skillVal.ToString(), "</size></color>%DOWN" } );
             break;
-        case 10:
+        case (int)GameDefines.EvoSkillType.ATK_UP_SELF_TAPDMG:
             //敵ドロップ量
             this.Usually.ObjSetActive( objList[0], true );
             objList[0].transform.FindChild( "Text" ).GetComponent<Text>().text = SingletonMonoBehaviour<DigitManager>.Instance.StringBuilder( new []{ thisSkillDataDetail[GameDefines.MasterData.ESkillDDes], "<color=red><size=18>", skillVal.ToString(), "</size></color>%" } );
             break;
-        case 13:
-        case 15:
+        case (int)GameDefines.EvoSkillType.SCHATZ_COST_DOWN:
+        case (int)GameDefines.EvoSkillType.STONE_COST_DOWN:
             //設置時間短縮/ボスダメージ割合
             this.Usually.ObjSetActive( objList[0], true );
             objList[0].transform.FindChild( "Text" ).GetComponent<Text>().text = SingletonMonoBehaviour<DigitManager>.Instance.StringBuilder( new []{ thisSkillDataDetail[GameDefines.MasterData.ESkillDDes], "<color=red><size=18>", skillVal.ToString(), "</size></color>%DOWN" } );
             break;
-        case 18:
+        case (int)GameDefines.EvoSkillType.DIRECT_MAX_HP:
             this.Usually.ObjSetActive( objList[0], true );
             objList[0].transform.FindChild( "Text" ).GetComponent<Text>().text = SingletonMonoBehaviour<DigitManager>.Instance.StringBuilder( new []{ "敵最大HPの", "<color=red><size=18>", skillVal.ToString(), "</size></color>%分のダメージを与える" } );
             break;
-        case 19:
+        case (int)GameDefines.EvoSkillType.DIRECT_EMPATHY:
             this.Usually.ObjSetActive( objList[0], true );
             objList[0].transform.FindChild( "Text" ).GetComponent<Text>().text = SingletonMonoBehaviour<DigitManager>.Instance.StringBuilder( new []{ "レイオブザラストの", "<color=red><size=18>", skillVal.ToString(), "</size></color>%分のダメージを与える" } );
             break;
-        case 20:
+        case (int)GameDefines.EvoSkillType.DIRECT_SUMMON:
             this.Usually.ObjSetActive( objList[0], true );
             objList[0].transform.FindChild( "Text" ).GetComponent<Text>().text = SingletonMonoBehaviour<DigitManager>.Instance.StringBuilder( new []{ "なかま攻撃力の", "<color=red><size=18>", skillVal.ToString(), "</size></color>%分のダメージを与える" } );
             break;
-        case 21:
+        case (int)GameDefines.EvoSkillType.DIRECT_ATK:
             this.Usually.ObjSetActive( objList[0], true );
             objList[0].transform.FindChild( "Text" ).GetComponent<Text>().text = SingletonMonoBehaviour<DigitManager>.Instance.StringBuilder( new []{ "自身の攻撃力の", "<color=red><size=18>", skillVal.ToString(), "</size></color>%分のダメージを与える" } );
             break;
-        case 22:
+        case (int)GameDefines.EvoSkillType.DIRECT_TAP:
             this.Usually.ObjSetActive( objList[0], true );
             objList[0].transform.FindChild( "Text" ).GetComponent<Text>().text = SingletonMonoBehaviour<DigitManager>.Instance.StringBuilder( new []{ "タップダメージの", "<color=red><size=18>", skillVal.ToString(), "</size></color>%分のダメージを与える" } );
             break;
-        case 23:
+        case (int)GameDefines.EvoSkillType.DIRECT_CRI:
             this.Usually.ObjSetActive( objList[0], true );
             objList[0].transform.FindChild( "Text" ).GetComponent<Text>().text = SingletonMonoBehaviour<DigitManager>.Instance.StringBuilder( new []{ "クリティカルダメージの", "<color=red><size=18>", skillVal.ToString(), "</size></color>%分のダメージを与える" } );
             break;
-        case 24:
+        case (int)GameDefines.EvoSkillType.INSTANT_KILL:
             this.Usually.ObjSetActive( objList[0], true );
             objList[0].transform.FindChild( "Text" ).GetComponent<Text>().text = SingletonMonoBehaviour<DigitManager>.Instance.StringBuilder( new []{ "<color=red><size=18>", skillVal.ToString(), "</size></color>%の確率でモンスターを即死させる(ボスは無効)" } );
             break;
@@ -254,8 +254,8 @@ public class CharaMenu : Token
 
     private void CheckLearn( int i )
     {
-        var LearnedLv = this.HeroParam.eSkillList[i][2];
-        var NeedLv = this.HeroParam.eSkillList[i][0];
+        var LearnedLv = this.HeroParam.eSkillList[i][GameDefines.MasterData.ESkillLv];
+        var NeedLv = this.HeroParam.eSkillList[i][GameDefines.MasterData.ESkillLearnLv];
         // An evolution skill can only be levelled once the hero's evolution level reaches the
         // level stored in column 0; below that, the row shows the level needed instead.
         if( this.HeroParam.evolv >= NeedLv )
@@ -263,8 +263,8 @@ public class CharaMenu : Token
             this.EvoSkillList[i].transform.FindChild( "DispLv" ).gameObject.SetActive( true );
             this.EvoSkillList[i].transform.FindChild( "Button" ).gameObject.SetActive( true );
             this.EvoSkillList[i].transform.FindChild( "Learn" ).gameObject.SetActive( false );
-            var needMoney = this.HeroParam.getNeedKakeraLvUp( i );
-            this.EvoSkillList[i].transform.FindChild( "Button/Text" ).GetComponent<Text>().text = needMoney.ToString();
+            var needKakera = this.HeroParam.getNeedKakeraLvUp( i );
+            this.EvoSkillList[i].transform.FindChild( "Button/Text" ).GetComponent<Text>().text = needKakera.ToString();
             this.EvoSkillList[i].transform.FindChild( "DispLv/Lv" ).GetComponent<Text>().text = LearnedLv.ToString();
             if( this.HeroParam.CheckCanESkillUp( i ) )
             {
@@ -361,8 +361,8 @@ public class CharaMenu : Token
             // below depends on how much of it has run by the time StartCoroutine returns.
             StartCoroutine( HeroParam.EvoLvUp() );
             SingletonMonoBehaviour<AudioManager>.Instance.PlaySE( NameDefines.EVOUP_SE, 0f );
-            var hi = this.gameObject.transform.FindChild( "TargetChara/Content/ThumNail" ).gameObject;
-            StartCoroutine( SingletonMonoBehaviour<EffectManager>.Instance.Particle( hi.transform.parent.gameObject, hi.GetComponent<RectTransform>() ) );
+            var thumbNail = this.gameObject.transform.FindChild( "TargetChara/Content/ThumNail" ).gameObject;
+            StartCoroutine( SingletonMonoBehaviour<EffectManager>.Instance.Particle( thumbNail.transform.parent.gameObject, thumbNail.GetComponent<RectTransform>() ) );
             // Reads evolv again after the level-up has started, so this shows whatever stage the
             // hero is at by now.
             this.charaIcon.sprite = Resources.Load<Sprite>( "Image/Unit/" + HeroParam.unitImg[HeroParam.evolv] );
@@ -383,8 +383,8 @@ public class CharaMenu : Token
             // reads whatever state it has reached so far.
             StartCoroutine( HeroParam.EvoSkillLvUp( num ) );
             SingletonMonoBehaviour<AudioManager>.Instance.PlaySE( NameDefines.LVUP_SE, 0f );
-            var hi = this.gameObject.transform.FindChild( "TargetChara/Content/ThumNail" ).gameObject;
-            StartCoroutine( SingletonMonoBehaviour<EffectManager>.Instance.Particle( hi.transform.parent.gameObject, hi.GetComponent<RectTransform>() ) );
+            var thumbNail = this.gameObject.transform.FindChild( "TargetChara/Content/ThumNail" ).gameObject;
+            StartCoroutine( SingletonMonoBehaviour<EffectManager>.Instance.Particle( thumbNail.transform.parent.gameObject, thumbNail.GetComponent<RectTransform>() ) );
             this.DispDefParam();
             for( var i = 0 ; i < 5 ; i ++ )
             {
@@ -398,7 +398,7 @@ public class CharaMenu : Token
     {
         var skillType = int.Parse( this.HeroParam.eSkillListDetail[skillId][GameDefines.MasterData.ESkillDType] );
         // Types 4 and 14 target a unit type rather than a unit, so there is no unit menu to open.
-        if( skillType == 4 || skillType == 14 )
+        if( skillType == (int)GameDefines.EvoSkillType.ATK_UP_TO_TYPE || skillType == (int)GameDefines.EvoSkillType.SUMMON_COST_DOWN )
         {
             return;
         }

@@ -196,14 +196,14 @@ public class Character : Token {
 		// The scan resumes at checkPSkillNum and advances it once per learned skill. This assumes
 		// the five skills are sorted by unlock level, so each is counted once.
 		for(int i = checkPSkillNum; i < 5; i++){
-			if(pSkillLists[i][(int)MasterData.PSkillAfLv] > lv){
-				pSkillLists[i][(int)MasterData.PSkillAfLearn] = 0;
+			if(pSkillLists[i][MasterData.PSkillAfLv] > lv){
+				pSkillLists[i][MasterData.PSkillAfLearn] = 0;
 			}else{
-				pSkillLists[i][(int)MasterData.PSkillAfLearn] = 1;
+				pSkillLists[i][MasterData.PSkillAfLearn] = 1;
 				checkPSkillNum++;
-				UpRateSkill.PSkillCon(id, pSkillLists[i][(int)MasterData.PSkillAfType], pSkillLists[i][(int)MasterData.PSkillAfVal]);
+				UpRateSkill.PSkillCon(id, pSkillLists[i][MasterData.PSkillAfType], pSkillLists[i][MasterData.PSkillAfVal]);
 				if(isInfo){
-					StartCoroutine(AinParam.DispInfo(AinParam.PSkillNames[pSkillLists[i][(int)MasterData.PSkillAfType]]));
+					StartCoroutine(AinParam.DispInfo(AinParam.PSkillNames[pSkillLists[i][MasterData.PSkillAfType]]));
 				}
 			}
 		}
@@ -217,17 +217,17 @@ public class Character : Token {
 			// On the first load the applied values restart at 0, so each skill is applied in full
 			// once. Later calls add only the difference.
 			if(!isInfo){
-				eSkillList[k][(int)MasterData.ESkillAfVal] = 0;
+				eSkillList[k][MasterData.ESkillAfVal] = 0;
 			}
-			int ncLv = eSkillList[k][(int)MasterData.ESkillLv];
-			float nowVal = eSkillList[k][(int)MasterData.ESkillAfVal];
-			float allVal = int.Parse(eSkillListDetail[k][(int)MasterData.ESkillDDefParam]);
+			int ncLv = eSkillList[k][MasterData.ESkillLv];
+			float nowVal = eSkillList[k][MasterData.ESkillAfVal];
+			float allVal = int.Parse(eSkillListDetail[k][MasterData.ESkillDDefParam]);
 			//初期値ならそのまま
 			if(ncLv > 1){
 				//加算ですよ
-				allVal = int.Parse(eSkillListDetail[k][(int)MasterData.ESkillDDefParam]) + (int.Parse(eSkillListDetail[k][(int)MasterData.ESkillDUpVal]) * (ncLv - 1));
+				allVal = int.Parse(eSkillListDetail[k][MasterData.ESkillDDefParam]) + (int.Parse(eSkillListDetail[k][MasterData.ESkillDUpVal]) * (ncLv - 1));
 			}
-			if(eSkillList[k][(int)MasterData.ESkillLearnLv] <= evolv
+			if(eSkillList[k][MasterData.ESkillLearnLv] <= evolv
 				&& allVal != nowVal){
 				// Only the part not yet applied is passed on, because UpdateESkillRate adds to
 				// running totals.
@@ -236,11 +236,11 @@ public class Character : Token {
 				//dispatch情報を変更する
 				bool comFlg = false;
 				// The first time a skill is applied it is marked learned and its name is shown.
-				if(eSkillList[k][(int)MasterData.ESkillAfLv] == 0){
-					eSkillList[k][(int)MasterData.ESkillAfLv] = 1;
+				if(eSkillList[k][MasterData.ESkillAfLv] == 0){
+					eSkillList[k][MasterData.ESkillAfLv] = 1;
 					comFlg = true;
 				}
-				eSkillList[k][(int)MasterData.ESkillAfVal] += (int)allVal;
+				eSkillList[k][MasterData.ESkillAfVal] += (int)allVal;
 				if(isInfo){
 					if(comFlg){
 						StartCoroutine(AinParam.DispInfo(eSkillListDetail[k][0]));
@@ -273,27 +273,27 @@ public class Character : Token {
 		
 	//カキコンプ時
 	private void UpdateESkillRate(int id, string[] detail, float rate, int lv){
-		int type = int.Parse(detail[(int)MasterData.ESkillDType]);
+		int type = int.Parse(detail[MasterData.ESkillDType]);
 		// Types 8, 9, 10, 13 and 17 accumulate on this unit. Unknown types go to UpRateSkill.
 		switch(type){
-			case 8:
+			case (int)EvoSkillType.ATK_UP_IN_CHARA:
 			//友達
 			//SKill ---> 攻撃力アップ
-			if(upRateSkillForUnit.ContainsKey(int.Parse(detail[(int)MasterData.ESkillDTarget1]))){
-				upRateSkillForUnit[int.Parse(detail[(int)MasterData.ESkillDTarget1])] += rate;
+			if(upRateSkillForUnit.ContainsKey(int.Parse(detail[MasterData.ESkillDTarget1]))){
+				upRateSkillForUnit[int.Parse(detail[MasterData.ESkillDTarget1])] += rate;
 			}else{
-				upRateSkillForUnit.Add(int.Parse(detail[(int)MasterData.ESkillDTarget1]), rate);
+				upRateSkillForUnit.Add(int.Parse(detail[MasterData.ESkillDTarget1]), rate);
 			}
 			break;
-			case 9:
+			case (int)EvoSkillType.ATK_UP_SELF_CRI:
 			//自分LvX％分追加乗算
 			upRateSkillForLv += rate;
 			break;
-			case 10:
+			case (int)EvoSkillType.ATK_UP_SELF_TAPDMG:
 			//最後に使ったユニットのX％追加得　整数
 			upRateSkillForVal += rate;
 			break;
-			case 13:
+			case (int)EvoSkillType.SCHATZ_COST_DOWN:
 			//コスト
 			downRateCost += rate;
 			break;
@@ -301,13 +301,13 @@ public class Character : Token {
 			//ゴールドアップ10%
 			getMoneyRate += rate;
 			break;
-			case 18:
-			case 19:
-			case 20:
-			case 21:
-			case 22:
-			case 23:
-			case 24:
+			case (int)EvoSkillType.DIRECT_MAX_HP:
+			case (int)EvoSkillType.DIRECT_EMPATHY:
+			case (int)EvoSkillType.DIRECT_SUMMON:
+			case (int)EvoSkillType.DIRECT_ATK:
+			case (int)EvoSkillType.DIRECT_TAP:
+			case (int)EvoSkillType.DIRECT_CRI:
+			case (int)EvoSkillType.INSTANT_KILL:
 			// spBlow holds [type, lv, rate]. Only the first type is kept, and later calls replace
 			// only lv and rate.
 			if(spBlow.Count == 0){
@@ -439,7 +439,7 @@ public class Character : Token {
 		}
 		GameObject _prefab = null;
 		_prefab = GetPrefabPass(_prefab, "Hukidasi", "UI");
-		GameObject prefab = (GameObject)Instantiate(_prefab);
+		GameObject prefab = Instantiate(_prefab);
 		prefab.transform.FindChild("Text").GetComponent<UnityEngine.UI.Text>().text = Hukidasi[Random.Range(0,Hukidasi.Length)];
 		prefab.transform.SetParent(transform.root, false);
 		Vector3 pos = transform.localPosition;
@@ -471,15 +471,15 @@ public class Character : Token {
 		return flg;
 	}
 	public float getNeedKakeraLvUp(int num){
-		int nowLv = eSkillList[num][2];
+		int nowLv = eSkillList[num][MasterData.ESkillLv];
 		float needK = 0;
 		needK = Usually.Formula.GetSpPieceLvUp(nowLv);
 		return needK;
 	}
 	public bool CheckCanESkillUp(int num){
 		bool flg = false;
-		int nowLv = eSkillList[num][2];
-		int maxLv = int.Parse(eSkillListDetail[num][(int)MasterData.ESkillDMaxLv]);
+		int nowLv = eSkillList[num][MasterData.ESkillLv];
+		int maxLv = int.Parse(eSkillListDetail[num][MasterData.ESkillDMaxLv]);
 		float needK = getNeedKakeraLvUp(num);
 		if(Player.spilit >= (int)needK && nowLv < maxLv){
 			flg = true;
@@ -533,7 +533,7 @@ public class Character : Token {
 		if(CheckCanESkillUp(num)){
 			// The cost is taken at the current level, before the increment.
 			Player.AddSpilit(-getNeedKakeraLvUp(num));
-			eSkillList[num][(int)MasterData.ESkillAfLv] ++;
+			eSkillList[num][MasterData.ESkillAfLv] ++;
             InitParam();
 			SaveManager.Instance.SaveAinParamData(base.name);
 		}

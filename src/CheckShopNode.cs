@@ -167,14 +167,14 @@ public class CheckShopNode : MonoBehaviour {
                         case 2:
                             SingletonMonoBehaviour<SaveManager>.Instance.SkillReset();
                             break;
-                        case 3:
+                        case NameDefines.PITEM_KAKERA_TES:
                             // Reloads the other item's saved count before saving, so the save
                             // keeps both counts.
                             this.kakeraTesNum = 1;
                             spilitTesNum = SingletonMonoBehaviour<SaveManager>.Instance.LoadPaymentItemData(NameDefines.PITEM_SPILIT_TES);
                             SingletonMonoBehaviour<SaveManager>.Instance.SavePaymentItemData(1, spilitTesNum);
                             break;
-                        case 4:
+                        case NameDefines.PITEM_SPILIT_TES:
                             this.spilitTesNum = 1;
                             this.kakeraTesNum = SingletonMonoBehaviour<SaveManager>.Instance.LoadPaymentItemData(NameDefines.PITEM_KAKERA_TES);
                             SingletonMonoBehaviour<SaveManager>.Instance.SavePaymentItemData(this.kakeraTesNum, 1);

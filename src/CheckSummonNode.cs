@@ -55,10 +55,10 @@ public class CheckSummonNode : MonoBehaviour {
             this.timeLeftDef = 1;
             this.timeLeft = this.timeLeftDef;
 
-            this.UnitName.text = Game.unitData[id][(int)GameDefines.MasterData.UnitName];
+            this.UnitName.text = Game.unitData[id][GameDefines.MasterData.UnitName];
             
             if (isBuy) {
-                GameObject Obj = transform.FindChild("SummonBtn").gameObject;
+                GameObject ObjSummonBtn = transform.FindChild("SummonBtn").gameObject;
                 GameObject ObjBuyBtn = transform.FindChild("BuyBtn").gameObject;
                 
                 this.BuyBtn = transform.FindChild("BuyBtn").GetComponent<Button>();
@@ -66,11 +66,11 @@ public class CheckSummonNode : MonoBehaviour {
                 // Units that have already been bought show the summon button. Others show the buy
                 // button with its price.
                 if(Player.buySummonUnits.IndexOf(id) >= 0) {
-                    Usually.ObjSetActive(Obj, true);
+                    Usually.ObjSetActive(ObjSummonBtn, true);
                     Usually.ObjSetActive(ObjBuyBtn, false);
                 } else {
                     int coin = NeedCoin(id);
-                    Usually.ObjSetActive(Obj, false);
+                    Usually.ObjSetActive(ObjSummonBtn, false);
                     Usually.ObjSetActive(ObjBuyBtn, true);
                     ObjBuyBtn.transform.FindChild("Text").GetComponent<Text>().text = coin.ToString();
                 }
@@ -230,10 +230,10 @@ public class CheckSummonNode : MonoBehaviour {
     /// </summary>
     private int GetEskillRate() {
 
-        int posType = int.Parse(Game.unitData[id][(int)GameDefines.MasterData.UnitType]);
+        int posType = int.Parse(Game.unitData[id][GameDefines.MasterData.UnitType]);
         int baseRate = 0;
         for (int num = 0; num < 5; num++) {
-            if(Game.unitESkill[id][num][(int)GameDefines.MasterData.ESkillLearnLv] > this.evoLv) {
+            if(Game.unitESkill[id][num][GameDefines.MasterData.ESkillLearnLv] > this.evoLv) {
                 continue;
             }
 
@@ -242,41 +242,41 @@ public class CheckSummonNode : MonoBehaviour {
             if (SingletonMonoBehaviour<SaveManager>.Instance.ExistsAinParam(id.ToString())) {
                 int[][] ainEskill = SingletonMonoBehaviour<SaveManager>.Instance.LoadUnitESkillData(id.ToString());
 
-                skillLv = ainEskill[num][(int)GameDefines.MasterData.ESkillAfLv];
+                skillLv = ainEskill[num][GameDefines.MasterData.ESkillAfLv];
             }
 
             //公開してるESkillデータから引っ張ってくる
-            int eSkillId = Game.unitESkill[id][num][(int)GameDefines.MasterData.ESkillId];
-            int eSkillType = int.Parse(Game.eSkillData[eSkillId][(int)GameDefines.MasterData.ESkillType]);
-            int defParam = int.Parse(Game.eSkillData[eSkillId][(int)GameDefines.MasterData.ESkillDefParam]);
+            int eSkillId = Game.unitESkill[id][num][GameDefines.MasterData.ESkillId];
+            int eSkillType = int.Parse(Game.eSkillData[eSkillId][GameDefines.MasterData.ESkillType]);
+            int defParam = int.Parse(Game.eSkillData[eSkillId][GameDefines.MasterData.ESkillDefParam]);
             // From level 2, adds UpVal times the full level. For example, a default of 10 with
             // UpVal 2 at level 3 gives 10 + 6 = 16.
             if (skillLv > 1) {
-                defParam += int.Parse(Game.eSkillData[eSkillId][(int)GameDefines.MasterData.ESkillUpVal]) * skillLv;
+                defParam += int.Parse(Game.eSkillData[eSkillId][GameDefines.MasterData.ESkillUpVal]) * skillLv;
             }
 
             switch (eSkillType) {
-                case 1:
+                case (int)GameDefines.EvoSkillType.ATK_UP_SELF:
                     //オーラスキル
                     baseRate = baseRate + defParam;
                     break;
-                case 8:
+                case (int)GameDefines.EvoSkillType.ATK_UP_IN_CHARA:
                     //個別アップ
-                    int targetUnitNum = Game.unitESkill[id][num][(int)GameDefines.MasterData.ESkillTarget1];
+                    int targetUnitNum = Game.unitESkill[id][num][GameDefines.MasterData.ESkillTarget1];
                     // Type 8 counts only while its target unit is summoned.
                     if (Player.summonUnits.IndexOf(targetUnitNum) >= 0) {
                         baseRate = baseRate + defParam;
                     }
                     break;
-                case 9:
+                case (int)GameDefines.EvoSkillType.ATK_UP_SELF_CRI:
                     //条件付きアクティブ
                     baseRate = baseRate + defParam;
                     break;
-                case 10:
+                case (int)GameDefines.EvoSkillType.ATK_UP_SELF_TAPDMG:
                     //募集効果
                     baseRate = baseRate + defParam;
                     break;
-                case 5:
+                case (int)GameDefines.EvoSkillType.ATK_UP_SELF_ALWAYS_DMG:
                     //条件付きアクティブ
                     //属性バラバラ
                     baseRate = baseRate + defParam;

@@ -151,8 +151,8 @@ public class MissionStatus : MonoBehaviour {
 			{
 				return;
 			}
-			// A one-time overshoot past the cap is possible. For example, cap 10000000 with tapNum
-			// 9999999 plus 5 gives 10000004, and every later call returns early.
+			// A one-time overshoot past the cap is possible. For example, cap 90 with getMoney 89
+			// plus 5 gives 94, and every later call returns early.
 			getMoney = getMoney < missionList[num][calGrate] ?	getMoney + val : missionList[num][calGrate];
 		}
 		// 指定のステージに達した
@@ -338,7 +338,7 @@ public class MissionStatus : MonoBehaviour {
 		switch(num)
 		{
 		// 指定の銀貨獲得
-		case 0:
+		case GameDefines.MissionDefine.MissionMoney:
 			if (isNow)
 			{
 				str = DigitManager.Instance.ConDigitText(getMoney);
@@ -349,7 +349,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定のステージに達した
-		case 1:
+		case GameDefines.MissionDefine.MissionStage:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(reachStage);
@@ -360,7 +360,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 大ダメージ
-		case 2:
+		case GameDefines.MissionDefine.MissionDamage:
 			if (isNow)
 			{
 				str = DigitManager.Instance.ConDigitText(reachMaxDamage);
@@ -371,7 +371,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定のレベルに達した
-		case 3:
+		case GameDefines.MissionDefine.MissionLv:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(reachValLv);
@@ -382,7 +382,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定の回数タップした
-		case 4:
+		case GameDefines.MissionDefine.MissionTap:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(tapNum);
@@ -393,7 +393,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定の回数リインカーネーションをした
-		case 5:
+		case GameDefines.MissionDefine.MissionRein:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(reinNum);
@@ -404,7 +404,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定した数の装備アイテムを獲得した
-		case 6:
+		case GameDefines.MissionDefine.MissionArt:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(getArt);
@@ -415,7 +415,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定の回数ユニットを進化させた
-		case 7:
+		case GameDefines.MissionDefine.MissionEvo:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(evoNum);
@@ -426,7 +426,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定した数のユニットを進化させた
-		case 8:
+		case GameDefines.MissionDefine.MissionEvoUnit:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(evoUnitNum);
@@ -437,7 +437,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定した数の魂のかけらを獲得した
-		case 9:
+		case GameDefines.MissionDefine.MissionSpilit:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(getSpilit);
@@ -448,7 +448,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定した数の神器のかけらを獲得した
-		case 10:
+		case GameDefines.MissionDefine.MissionGodPeace:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(getGodPeace);
@@ -459,7 +459,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定の回数いずれかのボーナスを取得した
-		case 11:
+		case GameDefines.MissionDefine.MissionBonus:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(getBonus);
@@ -470,7 +470,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定の回数クリティカルを達成した
-		case 12:
+		case GameDefines.MissionDefine.MissionCri:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(reachCriNum);
@@ -481,7 +481,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定の数モンスターを倒した
-		case 13:
+		case GameDefines.MissionDefine.MissionKill:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(reachKillNum);
@@ -492,7 +492,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定の数ボスを倒した
-		case 14:
+		case GameDefines.MissionDefine.MissionKillBoss:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(reachKillBossNum);
@@ -503,7 +503,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定の数キングジェムを倒した
-		case 15:
+		case GameDefines.MissionDefine.MissionKillMoney:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(reachKillMoneyBossNum);
@@ -514,7 +514,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定の数魂を倒した
-		case 16:
+		case GameDefines.MissionDefine.MissionKillSpilit:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(reachKillSplitNum);
@@ -525,7 +525,7 @@ public class MissionStatus : MonoBehaviour {
 			}
 			break;
 		// 指定の回数スキルを達成した
-		case 17:
+		case GameDefines.MissionDefine.MissionSkill:
 			if (isNow)
 			{
 				str = DigitManager.Instance.DigitFormat(reachUseSkill);
@@ -556,84 +556,84 @@ public class MissionStatus : MonoBehaviour {
 		calRank      = calRank < getGoldRate.Length ? calRank : getGoldRate.Length - 1;
 		int calGrate = missionList[num] [calRank];
 		int calNowNum = 0;
-		BigInteger cainNowNum = new BigInteger(0L);
+		BigInteger calBigNowNum = new BigInteger(0L);
 		BigInteger calBigGrate = new BigInteger(0L);
 
 		// ダメージと指定の銀貨獲得だけはタイプが違うのでここで処理
 		switch(num)
 		{
 		// 指定の銀貨獲得
-		case 0:
+		case GameDefines.MissionDefine.MissionMoney:
 			calBigGrate = DigitManager.Instance.ConCalDigit(calGrate);
-			cainNowNum = getMoney;
+			calBigNowNum = getMoney;
 			break;
 		// 指定のステージに達した
-		case 1:
+		case GameDefines.MissionDefine.MissionStage:
 			calNowNum = reachStage;
 			break;
 		// 大ダメージ
-		case 2:
+		case GameDefines.MissionDefine.MissionDamage:
 			calBigGrate = DigitManager.Instance.ConCalDigit(calGrate);
-			cainNowNum = reachMaxDamage;
+			calBigNowNum = reachMaxDamage;
 			break;
 		// 指定のレベルに達した
-		case 3:
+		case GameDefines.MissionDefine.MissionLv:
 			calNowNum = reachValLv;
 			break;
 		// 指定の回数タップした
-		case 4:
+		case GameDefines.MissionDefine.MissionTap:
 			calNowNum = tapNum;
 			break;
 		// 指定の回数リインカーネーションをした
-		case 5:
+		case GameDefines.MissionDefine.MissionRein:
 			calNowNum = reinNum;
 			break;
 		// 指定した数の装備アイテムを獲得した
-		case 6:
+		case GameDefines.MissionDefine.MissionArt:
 			calNowNum = getArt;
 			break;
 		// 指定の回数ユニットを進化させた
-		case 7:
+		case GameDefines.MissionDefine.MissionEvo:
 			calNowNum = evoNum;
 			break;
 		// 指定した数のユニットを進化させた
-		case 8:
+		case GameDefines.MissionDefine.MissionEvoUnit:
 			calNowNum = evoUnitNum;
 			break;
 		// 指定した数の魂のかけらを獲得した
-		case 9:
+		case GameDefines.MissionDefine.MissionSpilit:
 			calNowNum = getSpilit;
 			break;
 		// 指定した数の神器のかけらを獲得した
-		case 10:
+		case GameDefines.MissionDefine.MissionGodPeace:
 			calNowNum = getGodPeace;
 			break;
 		// 指定の回数いずれかのボーナスを取得した
-		case 11:
+		case GameDefines.MissionDefine.MissionBonus:
 			calNowNum = getBonus;
 			break;
 		// 指定の回数クリティカルを発生させた
-		case 12:
+		case GameDefines.MissionDefine.MissionCri:
 			calNowNum = reachCriNum;
 			break;
 		// 指定の数モンスターを倒した
-		case 13:
+		case GameDefines.MissionDefine.MissionKill:
 			calNowNum = reachKillNum;
 			break;
 		// 指定の数ボスを倒した
-		case 14:
+		case GameDefines.MissionDefine.MissionKillBoss:
 			calNowNum = reachKillBossNum;
 			break;
 		// 指定の数キングジェムを倒した
-		case 15:
+		case GameDefines.MissionDefine.MissionKillMoney:
 			calNowNum = reachKillMoneyBossNum;
 			break;
 		// 指定の数魂ボスを倒した
-		case 16:
+		case GameDefines.MissionDefine.MissionKillSpilit:
 			calNowNum = reachKillSplitNum;
 			break;
 		// 指定の回数スキルを達成した
-		case 17:
+		case GameDefines.MissionDefine.MissionSkill:
 			calNowNum = reachUseSkill;
 			break;
 		}
@@ -644,7 +644,7 @@ public class MissionStatus : MonoBehaviour {
 		{
 			// The BigInteger comparison applies only to missions 0 and 2, when the scaled target
 			// is positive. If ConCalDigit returned 0, the int path would compare calNowNum = 0.
-			if (cainNowNum >= calBigGrate)
+			if (calBigNowNum >= calBigGrate)
 			{
 				isClear = true;
 			}
@@ -674,94 +674,94 @@ public class MissionStatus : MonoBehaviour {
 
 		switch(num)
 		{
-		case 0:
+		case GameDefines.MissionDefine.MissionMoney:
 			calBigGrate = DigitManager.Instance.ConCalDigit(calGrate);
 			sb.Append("銀貨を<color=yellow>");
 			sb.Append(DigitManager.Instance.ConDigitText(calBigGrate));
 			sb.Append("</color>枚集めよう");
 			break;
-		case 1:
+		case GameDefines.MissionDefine.MissionStage:
 			sb.Append("<color=yellow>");
 			sb.Append(calGrate.ToString());
 			sb.Append("</color>ステージまで達成しよう");
 			break;
-		case 2:
+		case GameDefines.MissionDefine.MissionDamage:
 			calBigGrate = DigitManager.Instance.ConCalDigit(calGrate);
 			sb.Append("1回の攻撃で<color=yellow>");
 			sb.Append(DigitManager.Instance.ConDigitText(calBigGrate));
 			sb.Append("</color>ダメージを与えよう");
 			break;
-		case 3:
+		case GameDefines.MissionDefine.MissionLv:
 			sb.Append("ヴァルキリーのレベルを<color=yellow>");
 			sb.Append(calGrate.ToString());
 			sb.Append("</color>まであげよう");
 			break;
-		case 4:
+		case GameDefines.MissionDefine.MissionTap:
 			sb.Append("<color=yellow>");
 			sb.Append(calGrate.ToString());
 			sb.Append("</color>回タップを達成しよう");
 			break;
-		case 5:
+		case GameDefines.MissionDefine.MissionRein:
 			sb.Append("<color=yellow>");
 			sb.Append(calGrate.ToString());
 			sb.Append("</color>回転生を達成しよう");
 			break;
-		case 6:
+		case GameDefines.MissionDefine.MissionArt:
 			sb.Append("<color=yellow>");
 			sb.Append(calGrate.ToString());
 			sb.Append("</color>個の装備を獲得しよう");
 			break;
-		case 7:
+		case GameDefines.MissionDefine.MissionEvo:
 			sb.Append("なかまを<color=yellow>");
 			sb.Append(calGrate.ToString());
 			sb.Append("</color>回進化させよう");
 			break;
-		case 8:
+		case GameDefines.MissionDefine.MissionEvoUnit:
 			sb.Append("<color=yellow>");
 			sb.Append(calGrate.ToString());
 			sb.Append("</color>体のなかまを進化させよう");
 			break;
-		case 9:
+		case GameDefines.MissionDefine.MissionSpilit:
 			sb.Append("魂のかけらを<color=yellow>");
 			sb.Append(DigitManager.Instance.ConDigitText(new BigInteger(calGrate)));
 			sb.Append("</color>集めよう");
 			break;
-		case 10:
+		case GameDefines.MissionDefine.MissionGodPeace:
 			sb.Append("神器のかけらを<color=yellow>");
 			sb.Append(DigitManager.Instance.ConDigitText(new BigInteger(calGrate)));
 			sb.Append("</color>集めよう");
 			break;
-		case 11:
+		case GameDefines.MissionDefine.MissionBonus:
 			sb.Append("<color=yellow>");
 			sb.Append(calGrate.ToString());
 			sb.Append("</color>回お助けキャラでボーナスを獲得しよう");
 			break;
-		case 12:
+		case GameDefines.MissionDefine.MissionCri:
 			sb.Append("<color=yellow>");
 			sb.Append(calGrate.ToString());
 			sb.Append("</color>回クリティカルを達成しよう");
 			break;
-		case 13:
+		case GameDefines.MissionDefine.MissionKill:
 			sb.Append("<color=yellow>");
 			sb.Append(calGrate.ToString());
 			sb.Append("</color>体のモンスターを討伐しよう");
 			break;
-		case 14:
+		case GameDefines.MissionDefine.MissionKillBoss:
 			sb.Append("<color=yellow>");
 			sb.Append(calGrate.ToString());
 			sb.Append("</color>体のステージボスを討伐しよう");
 			break;
-		case 15:
+		case GameDefines.MissionDefine.MissionKillMoney:
 			sb.Append("<color=yellow>");
 			sb.Append(calGrate.ToString());
 			sb.Append("</color>体のキングジェムを討伐しよう");
 			break;
-		case 16:
+		case GameDefines.MissionDefine.MissionKillSpilit:
 			sb.Append("<color=yellow>");
 			sb.Append(calGrate.ToString());
 			sb.Append("</color>体の魂ボスを討伐しよう");
 			break;
-		case 17:
+		case GameDefines.MissionDefine.MissionSkill:
 			sb.Append("<color=yellow>");
 			sb.Append(calGrate.ToString());
 			sb.Append("</color>回スキルを使用しよう");

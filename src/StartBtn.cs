@@ -13,7 +13,7 @@ public class StartBtn : Token {
 		var loadingObj = transform.parent.transform.FindChild("loading").gameObject;
 		loadingObj.SetActive(true);
 		
-		AudioManager.Instance.PlaySE("select");
+		AudioManager.Instance.PlaySE(NameDefines.MENU_SELECT_SE);
 		
 		m_AsyncOpe = Application.LoadLevelAsync("Main");
 
