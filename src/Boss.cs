@@ -97,7 +97,7 @@ public class Boss : Token
 	public int BossHpRate;
 	/// <summary>
 	/// スピリットストーン上昇レート.
-	public int SplitDropRate;
+	public int SpiritDropRate;
 	/// <summary>
 	/// お宝ドロップレート.
 	public int MoneyBossDropRate;
@@ -881,7 +881,7 @@ public class Boss : Token
 		dropSpilit = 0f;
 		if (bossType == 3)
 		{
-			dropSpilit = Usually.Formula.GetSpBossDropInt(PlayerParam.nowStage, SplitDropRate);
+			dropSpilit = Usually.Formula.GetSpBossDropInt(PlayerParam.nowStage, SpiritDropRate);
 		}
 		
 		// Must come last, because GetBossHpBig and CalcDropMoney read the previous stage through

@@ -149,11 +149,11 @@ public class FormulaSum : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 魂ボスが落とす魂のかけら. 10ステージ毎に1つ増え、splitDropRate% UP (天使のヘアバンド).
+	/// 魂ボスが落とす魂のかけら. 10ステージ毎に1つ増え、spiritDropRate% UP (天使のヘアバンド).
 	/// </summary>
-	public int GetSpBossDropInt(int stage, int splitDropRate)
+	public int GetSpBossDropInt(int stage, int spiritDropRate)
 	{
-		return (2 + stage / 10) * (100 + splitDropRate) / 100;
+		return (2 + stage / 10) * (100 + spiritDropRate) / 100;
 	}
 
 	/// <summary>

@@ -26,7 +26,7 @@ public class MissionStatus : MonoBehaviour {
 	public int reachKillNum;
 	public int reachKillBossNum;
 	public int reachKillMoneyBossNum;
-	public int reachKillSplitNum;
+	public int reachKillSpiritNum;
 	public int reachUseSkill;
 
 	/// <summary>
@@ -116,7 +116,7 @@ public class MissionStatus : MonoBehaviour {
 		reachKillNum = 0;
 		reachKillBossNum = 0;
 		reachKillMoneyBossNum = 0;
-		reachKillSplitNum = 0;
+		reachKillSpiritNum = 0;
 		reachUseSkill = 0;
 
 		// 18 entries, one per missionList row. Each starts at tier 0 until LoadMissionData fills
@@ -259,11 +259,11 @@ public class MissionStatus : MonoBehaviour {
 		// 指定の数魂ボスを倒した
 		else if (num == GameDefines.MissionDefine.MissionKillSpilit)
 		{
-			if (reachKillSplitNum > missionList[num][calGrate])
+			if (reachKillSpiritNum > missionList[num][calGrate])
 			{
 				return;
 			}
-			reachKillSplitNum = reachKillSplitNum >= missionList[num][calGrate] ? missionList[num][calGrate] : reachKillSplitNum + val;
+			reachKillSpiritNum = reachKillSpiritNum >= missionList[num][calGrate] ? missionList[num][calGrate] : reachKillSpiritNum + val;
 		}
 		// 指定の回数スキルを達成した
 		else if (num == GameDefines.MissionDefine.MissionSkill)
@@ -517,7 +517,7 @@ public class MissionStatus : MonoBehaviour {
 		case GameDefines.MissionDefine.MissionKillSpilit:
 			if (isNow)
 			{
-				str = DigitManager.Instance.DigitFormat(reachKillSplitNum);
+				str = DigitManager.Instance.DigitFormat(reachKillSpiritNum);
 			}
 			else
 			{
@@ -630,7 +630,7 @@ public class MissionStatus : MonoBehaviour {
 			break;
 		// 指定の数魂ボスを倒した
 		case GameDefines.MissionDefine.MissionKillSpilit:
-			calNowNum = reachKillSplitNum;
+			calNowNum = reachKillSpiritNum;
 			break;
 		// 指定の回数スキルを達成した
 		case GameDefines.MissionDefine.MissionSkill:

@@ -465,7 +465,7 @@ public class PlayerParam : Token
 			break;
 			//インフィニティフェザー
 			case 13:
-			Boss.SplitDropRate = val;
+			Boss.SpiritDropRate = val;
 			break;
 			//誘惑の声
 			case 14:
@@ -478,7 +478,7 @@ public class PlayerParam : Token
 			break;
 			//飛龍の秘密
 			case 16:
-			ReinMenu.splitUpRate = val;
+			ReinMenu.spiritUpRate = val;
 			break;
 			//いとまの星
 			case 17:

@@ -29,10 +29,10 @@ public class ReinMenu : MonoBehaviour {
 	private int sSumVal;//精神計算用
 	private int nowLv;
 	private int nowStage;
-	public int splitUpRate;
+	public int spiritUpRate;
 	public int peaceUpRate;
 
-	private int nowSplitUpRate;
+	private int nowSpiritUpRate;
 	private int nowPeaceUpRate;
 
 	/// <summary>
@@ -123,7 +123,7 @@ public class ReinMenu : MonoBehaviour {
 		int lastSumLv = sumLv;
 		SumHerosLv();
 		/// <summary> ここからステージ関連での計算 </summary>
-		if(lvChanged || sumLv != lastSumLv || nowStage != Player.nowStage || splitUpRate != nowSplitUpRate){
+		if(lvChanged || sumLv != lastSumLv || nowStage != Player.nowStage || spiritUpRate != nowSpiritUpRate){
 			nowStage = Player.nowStage;
 
 			sSumVal = 0;
@@ -140,7 +140,7 @@ public class ReinMenu : MonoBehaviour {
 			SLastBonus.text = "0";
 
 			sSumVal = (int)sValLv + (int)sUnitLv + (int)sHerolv ;
-			sSumVal += (sSumVal * splitUpRate) / 100 ;
+			sSumVal += (sSumVal * spiritUpRate) / 100 ;
 			int sumBeforeTicket = sSumVal;
 
 			//チケット
@@ -150,7 +150,7 @@ public class ReinMenu : MonoBehaviour {
 			}
 
 			SSum.text = sSumVal.ToString();
-			nowSplitUpRate = splitUpRate;
+			nowSpiritUpRate = spiritUpRate;
 		}
 	}
 

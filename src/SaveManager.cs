@@ -527,7 +527,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 		mission.reachKillNum			= GetInt(data, "reachKillNum", mission.reachKillNum);
 		mission.reachKillBossNum		= GetInt(data, "reachKillBossNum", mission.reachKillBossNum);
 		mission.reachKillMoneyBossNum	= GetInt(data, "reachKillMoneyBossNum", mission.reachKillMoneyBossNum);
-		mission.reachKillSplitNum		= GetInt(data, "reachKillSplitNum", mission.reachKillSplitNum);
+		mission.reachKillSpiritNum		= GetInt(data, "reachKillSplitNum", mission.reachKillSpiritNum);
 		mission.reachUseSkill			= GetInt(data, "reachUseSkill", mission.reachUseSkill);
 
 		// ミッションごとの到達ランク
@@ -566,7 +566,7 @@ public class SaveManager : SingletonMonoBehaviour<SaveManager>
 		data["reachKillNum"]			= mission.reachKillNum;
 		data["reachKillBossNum"]		= mission.reachKillBossNum;
 		data["reachKillMoneyBossNum"]	= mission.reachKillMoneyBossNum;
-		data["reachKillSplitNum"]		= mission.reachKillSplitNum;
+		data["reachKillSplitNum"]		= mission.reachKillSpiritNum;
 		data["reachUseSkill"]			= mission.reachUseSkill;
 		data["missionReach"]			= ToJsonArray(mission.missionReach ?? new int[0]);
 		PlayerPrefs.SetString(MISSION_KEY, data.ToJson());

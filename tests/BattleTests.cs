@@ -209,7 +209,7 @@ namespace Tests
 			Assert.Equal(0f, Get<Timer>("UICanvas/Timer").limit);
 			Run("wait 0.1");
 			Assert.Null(Obj("UICanvas/SpBossBtn"));
-			Assert.Equal(1, Mission.reachKillSplitNum);
+			Assert.Equal(1, Mission.reachKillSpiritNum);
 			Assert.Equal("4", PlayerPrefs.GetString("SAVE_SPILIT"));
 			NoExceptions();
 		}
@@ -339,7 +339,7 @@ namespace Tests
 			Assert.Equal(1, Param.spBossCnt);
 			Assert.Equal(1, Param.nowStage);
 			Assert.Equal(5, Param.nowWave);
-			Assert.Equal(1, Mission.reachKillSplitNum);
+			Assert.Equal(1, Mission.reachKillSpiritNum);
 			Assert.Equal(0, Mission.reachKillBossNum);
 			NoExceptions();
 		}

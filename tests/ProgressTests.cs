@@ -271,7 +271,7 @@ namespace Tests
 			// rates truncate: 21 + 10% = 23, 12 + 15% = 13
 			ReinMenu rein = Obj("BigMenus").transform.Find("ReinMenu").GetComponent<ReinMenu>();
 			rein.peaceUpRate = 10;
-			rein.splitUpRate = 15;
+			rein.spiritUpRate = 15;
 			Run("call " + ReinBtn + " CharacterBtn.OpenReinMenu", "wait 0.1");
 			Assert.Equal(new[] { "12", "9", "0", "23", "12", "0", "0", "13" }, ReinTexts());
 			Run("call " + Rein + " ReinMenu.PushButton 0");
